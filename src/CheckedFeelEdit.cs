@@ -2,6 +2,8 @@ using System;
 using VisualHint.SmartPropertyGrid;
 using System.Windows.Forms;
 using System.Drawing;
+using torneTec.ConfigurationDesk.PropertyConfiguration.Adapter;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 
 namespace torneTec.ConfigurationDesk.PropertyConfiguration
 {

@@ -1,6 +1,7 @@
 using VisualHint.SmartPropertyGrid;
 using System.Windows.Forms;
 using System.Drawing;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
 
 namespace torneTec.ConfigurationDesk.PropertyConfiguration
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using VisualHint.SmartPropertyGrid;
+using PropertyValue = VisualHint.SmartPropertyGrid.PropertyValue;
 
 namespace torneTec.ConfigurationDesk.PropertyConfiguration
 {
@@ -220,7 +221,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             Parent.Focus();
 
-            PropertyButtonClickedEventArgs bea = new PropertyButtonClickedEventArgs(mOwnerPropertyEnum);
+            VisualHint.SmartPropertyGrid.PropertyButtonClickedEventArgs bea = new VisualHint.SmartPropertyGrid.PropertyButtonClickedEventArgs(mOwnerPropertyEnum);
             mOwnerPropertyEnum.Property.Value.PreviousValue = mOwnerPropertyEnum.Property.Value.GetValue();
 
             ((PropertyEditor)mOwnerPropertyEnum.Property.ParentGrid).OnPropertyValueButtonClicked(bea);

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using VisualHint.SmartPropertyGrid;
 using torneTec.ConfigurationDesk.PropertyConfiguration.Adapter;
 using torneTec.ConfigurationDesk.PropertyConfiguration.Controls;
+using PropertyValue = VisualHint.SmartPropertyGrid.PropertyValue;
 
 namespace torneTec.ConfigurationDesk.PropertyConfiguration
 {

@@ -19,7 +19,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <summary>
         /// Exclude Max Value (Non-reachable Upper limit - open Range)
         /// </summary>
-        RightOpen = 2
+        RightOpen = 2,
+
+        /// <summary>
+        /// No open boundary: the same closed range as Default
+        /// </summary>
+        NoBoundaries = Default
     }
 }
 

@@ -9,6 +9,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
     using torneTec.ConfigurationDesk.PropertyConfiguration.Controls;
     using torneTec.ConfigurationDesk.PropertyConfiguration.Messages;
     using VisualHint.SmartPropertyGrid;
+    using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
+    using PropertyValue = VisualHint.SmartPropertyGrid.PropertyValue;
 
     /// <summary>
     /// Represents the parameter manager of the property configurator.

@@ -566,7 +566,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         RefreshModifiedState(item.PropertyNodes, refreshTree);
                     }
                     TreeNode rootNode;
-                    lock (navigator.Nodes.SyncRoot)
+                    lock (((System.Collections.ICollection)navigator.Nodes).SyncRoot)
                     {
                         rootNode = InitializeNode(item, parentVisible);
                         if (rootNode != null)

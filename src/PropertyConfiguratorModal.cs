@@ -140,6 +140,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             ConfiguratorUserControl.SplitterOrientation = splitterOrientation;
 
             ConfiguratorUserControl.ShowTree = showTree;
+            ConfiguratorUserControl.ShowToolbar = showToolbar;
+            ConfiguratorUserControl.ShowDescription = showDescription;
             ConfiguratorUserControl.ControlVisible = true;
 
             // The handler is attached for each new form and removed again in CleanUpDialogForm, so

@@ -60,6 +60,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// </summary>
         private void InitializePropertyConfiguratorNonModal() 
         {
+            InitializeControls();
             this.configuratorDialogForm = new PropertyConfiguratorDialogForm(false);
             this.configuratorDialogForm.FormBorderStyle = FormBorderStyle.None;
             this.configuratorDialogForm.Text = "PropertyConfiguratorForm";

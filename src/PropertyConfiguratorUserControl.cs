@@ -547,7 +547,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <returns>true if the message was processed by the control; otherwise, false.</returns>
         protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message msg)
         {
-            if (msg.Msg == Constants.WM_KEYDOWN)
+            if (msg.Msg == NativeMethods.WM_KEYDOWN)
             {
                 // The key code and current modifiers are combined so that KeyCode reflects the
                 // pressed key as Keys sees it.

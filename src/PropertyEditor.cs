@@ -5,6 +5,8 @@ using System.ComponentModel;
 using System.Drawing;
 using torneTec.ConfigurationDesk.PropertyConfiguration.Controls;
 using torneTec.ConfigurationDesk.PropertyConfiguration.Adapter;
+using PropertyGrid = VisualHint.SmartPropertyGrid.PropertyGrid;
+using PropertyChangedEventArgs = VisualHint.SmartPropertyGrid.PropertyChangedEventArgs;
 
 namespace torneTec.ConfigurationDesk.PropertyConfiguration
 {
@@ -378,7 +380,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             this.OnPropertyChanged(e);
         }
-        internal void OnPropertyValueButtonClicked(PropertyButtonClickedEventArgs e)
+        internal void OnPropertyValueButtonClicked(VisualHint.SmartPropertyGrid.PropertyButtonClickedEventArgs e)
         {
             this.OnPropertyButtonClicked(e);
         }

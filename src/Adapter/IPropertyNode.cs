@@ -6,7 +6,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 	/// Defines properties and a method used to access the child nodes (also called subnodes) 
 	/// of a PropertyDataItem.
 	/// </summary>
-	public interface IPropertyNode : IPropertyItem
+	public interface IPropertyNode : IPropertyItem, IDataItem
 	{
 		/// <summary>
 		/// The list of sub property nodes or property values.

@@ -18,7 +18,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 
         Visible,
 
-        DisplayName
+        DisplayName,
+
+        Variant,
+
+        Modified
     }
 
     /// <summary>

@@ -10,6 +10,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
         /// Values are bit flags, so one notification can combine changes, e.g. Value | Range = 17.
         /// </summary>
         None = 0,
+        NoChanges = None,
         Value = 1,
         Visible = 2,
         ReadOnly = 4,

@@ -9,6 +9,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
     public class PropertyItemChangedEventArgs : EventArgs
     {
         #region class members
+        private IPropertyItem item;
+        private PropertyItemChangeStates itemState;
+
         /// <summary>
         /// Initializes a new instance of the PropertyItemChangedEventArgs class.
         /// </summary>

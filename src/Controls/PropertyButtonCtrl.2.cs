@@ -6,7 +6,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
     /// Defines and displays a push button.
     /// The push button can consists of an editable text box, help label and the button.
     /// </summary>
-    public class PropertyButtonCtrl : IPropertyCtrl
+    public partial class PropertyButtonCtrl : IPropertyCtrl
     {
         private string buttonText;
         private bool editable;

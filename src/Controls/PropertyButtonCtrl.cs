@@ -1,3 +1,5 @@
+using torneTec.ConfigurationDesk.PropertyConfiguration.Model;
+
 namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
 {
     /// <summary>
@@ -7,11 +9,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
     /// An assigenment of type of property controls this class must
     /// be defined as last property control assignments.
     /// </summary>
-    public class PropertyButtonCtrl : IPropertyCtrl
+    public partial class PropertyButtonCtrl
     {
-        private string btnText;
         private IPropertyValueDialogConstructor visHandler;
-        private bool readOnlyContact;
 
         /// <summary>
         /// Ctor
@@ -32,41 +32,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
         /// if the user clicks the button.</param>
         public PropertyButtonCtrl(string buttonText,
             IPropertyValueDialogConstructor dialogHandler, bool readOnlyContact)
+            : this(!readOnlyContact, buttonText)
         {
-            this.btnText = buttonText;
             this.visHandler = dialogHandler;
-            // When readOnlyContact is true, Look and Feel return the read-only button variants.
-            this.readOnlyContact = readOnlyContact;
-        }
-
-        #region IPropertyCtrl Members
-
-        public PropertyValueLook Look
-        {
-            get 
-            {
-                return readOnlyContact ? PropertyValueLook.LookDisplayButtonReadOnly : PropertyValueLook.LookDisplayButton;
-            }
-        }
-
-        public PropertyValueFeel Feel
-        {
-            get 
-            {
-                return readOnlyContact ? PropertyValueFeel.FeelButtonEditReadOnly : PropertyValueFeel.FeelButtonEdit;
-            }
-        }
-
-        /// <summary>
-        /// PropertyEditor.OnInPlaceCtrlVisible copies this text onto PropInPlaceButton and
-        /// CheckedInPlaceEditButton controls when they are shown.
-        /// </summary>
-        public string ButtonText
-        {
-            get
-            {
-                return this.btnText;
-            }
         }
 
         /// <summary>
@@ -79,7 +47,5 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
                 return this.visHandler;
             }
         }
-
-        #endregion
     }
 }

@@ -1087,13 +1087,13 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 }
                 else if (leftOpen)
                 {
-                    message = new ValidationErrorMinMaxLeftOpen(value, propertyValue.DisplayName,
-                        propertyValue.Range.Min, propertyValue.Range.Max);
+                    message = new ValidationErrorMinMaxLeftOpen(propertyValue.DisplayName,
+                        propertyValue.Range.Min, propertyValue.Range.Max, value);
                 }
                 else
                 {
-                    message = new ValidationErrorMinMaxRightOpen(value, propertyValue.DisplayName,
-                        propertyValue.Range.Min, propertyValue.Range.Max);
+                    message = new ValidationErrorMinMaxRightOpen(propertyValue.DisplayName,
+                        propertyValue.Range.Min, propertyValue.Range.Max, value);
                 }
             }
 

@@ -960,6 +960,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             if (valueChangedEventArgs.Changed == true)
             {
                 configurator.SetConfigurationDirty(true);
+                propertyValue.Modified = ModificationType.Requested;
                 SetValueChangeStyle(propEnum.Property, ModificationType.Requested);
             }
             else

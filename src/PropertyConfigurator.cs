@@ -1108,19 +1108,15 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     SetConfigurationDirty(false);
                 }
 
-                // The tree is rebuilt after Apply, and after any failed commit. Only Apply resets
-                // the Modified markers; after a failed OK the markers stay so the pending edits
-                // remain visible.
+                // The tree is rebuilt after Apply, and after any failed commit. Only a successful
+                // Apply resets the Modified markers; after a failed commit the markers stay so the
+                // pending edits remain visible.
                 if (bApply || !bRet)
                 {
                     // Re-populate navigator tree.
-                    TreeNode currentNode = navigator.SelectedNode;
                     // get tag here because selected node is removed by this line
                     ITreeNodeItem item = navigator.SelectedNode.Tag as ITreeNodeItem;
-                    PopulateNavigator(DataSourceAdapter.RootNode, item, bApply);
-                    // currentNode belongs to the tree that was discarded, so this assignment
-                    // refers to a node that is no longer in the navigator.
-                    navigator.SelectedNode = currentNode;
+                    PopulateNavigator(DataSourceAdapter.RootNode, item, bApply && bRet);
                 }
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
             }

@@ -65,7 +65,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             // Only a visible form laying out because of a Bounds change restores focus; other
             // layout passes leave the active control alone.
-            bool ctrl_layout = ((levent.AffectedProperty.ToString() == "Bounds") && this.Visible);
+            bool ctrl_layout = ((levent.AffectedProperty == "Bounds") && this.Visible);
             Control active = null;
             if (ctrl_layout)
             {

@@ -132,6 +132,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // values if the config file gave no usable size.
             configuratorDialogForm.Size = dialogSize;
             configuratorDialogForm.Location = dialogLocation;
+            if (!dialogLocation.IsEmpty)
+            {
+                configuratorDialogForm.StartPosition = FormStartPosition.Manual;
+            }
             configuratorDialogForm.GripperHidden = gripperHidden;
             configuratorDialogForm.ShowInTaskbar = true;
 

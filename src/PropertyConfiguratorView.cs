@@ -750,7 +750,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             // Each new focus starts a fresh edit. The value counts as unchecked and invalid until
             // ValidateTextValue succeeds.
-            this.refocus = true;
+            this.refocus = false;
             TextValidated = false;
             checkedValueValid = false;
             base.OnGotFocus(e);

@@ -295,7 +295,7 @@ namespace VisualHint.SmartPropertyGrid
                 return new Rectangle(-1, -1, -1, -1);
             }
             int top = RowBottom(first.DisplayIndex, row.DisplayIndex) - RowHeight(row);
-            int width = internalGrid.ClientSize.Width;
+            int width = internalGrid.RowsWidth;
             if (top >= internalGrid.ClientSize.Height)
             {
                 return new Rectangle(-1, -1, -1, -1);
@@ -344,6 +344,7 @@ namespace VisualHint.SmartPropertyGrid
             displayedRows = null;
             if (updateCount == 0)
             {
+                UpdateScrollBar();
                 InvalidateGrid();
                 KeepSelectionDisplayed();
                 RepositionInPlaceControl();

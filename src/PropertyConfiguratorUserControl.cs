@@ -562,6 +562,13 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                             this.ProcessDialogKey(Keys.Alt);
                             return true;
                         }
+                    // F1 asks for help here too, since Mono does not pass HelpRequested on to
+                    // the parents of the focused control.
+                    case Keys.F1:
+                        {
+                            this.PerformHelpRequested();
+                            return true;
+                        }
                 }
             }
             // call framework to process key message

@@ -317,7 +317,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
         }
 
         [Fact]
-        public void J11_Help_ShowsTheSelectedPropertysElseTheSelectedNodesHelpId()
+        public void J11_HelpButtonAndF1_ShowTheSelectedPropertysElseTheSelectedNodesHelpId()
         {
             var adapter = new JobAdapter();
             var help = new HelpRecorder();
@@ -331,7 +331,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                 Grid grid = Find<Grid>(form);
                 grid.InternalGrid.Focus();
                 grid.SelectProperty(Enumerator(form, "Speed"));
-                Button(form, "Help").PerformClick();
+                Message f1 = Message.Create(grid.InternalGrid.Handle, 0x0100, new IntPtr((int)Keys.F1), IntPtr.Zero);
+                grid.InternalGrid.WindowTarget.OnMessage(ref f1);
                 Assert.Equal(7, help.Calls.Last().Item1);
                 Button(form, "Cancel").PerformClick();
             });

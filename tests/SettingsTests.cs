@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -6,6 +8,16 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
 {
     public class SettingsTests
     {
+        /// <summary>Runs in a domain whose folder holds the assemblies but no config file.</summary>
+        public class ConfiguratorWithoutConfigFile : MarshalByRefObject
+        {
+            public string[] MessagesOfNewConfigurator()
+            {
+                new PropertyConfiguratorModal().Dispose();
+                return torneTec.Common.MessageHandler.MessageService.MessageLog.Messages.Select(m => m.GetType().Name).ToArray();
+            }
+        }
+
         private static string Setting(XDocument config, string key)
         {
             return config.Descendants("add").Single(e => (string)e.Attribute("key") == key).Attribute("value").Value;
@@ -31,6 +43,29 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Assert.Equal(Setting(config, "GridDisabledForeColor"), PropertyConfiguratorSettings.gridDisabledForeColor.Name);
             Assert.Equal(Setting(config, "GridReadOnlyForeColor"), PropertyConfiguratorSettings.gridReadOnlyForeColor.Name);
             Assert.Equal(bool.Parse(Setting(config, "GridUseOwnPropertyLabelColor")), PropertyConfiguratorSettings.gridUseOwnPropertyLabelColor);
+        }
+    
+        [Fact]
+        public void MissingConfigFile_IsReportedAsConfigFileNotFound()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+            {
+                File.Copy(dll, Path.Combine(folder, Path.GetFileName(dll)));
+            }
+            AppDomain domain = AppDomain.CreateDomain("without config", null, new AppDomainSetup { ApplicationBase = folder });
+            try
+            {
+                var probe = (ConfiguratorWithoutConfigFile)domain.CreateInstanceAndUnwrap(
+                    typeof(ConfiguratorWithoutConfigFile).Assembly.FullName, typeof(ConfiguratorWithoutConfigFile).FullName);
+
+                Assert.Contains("ConfigFileNotFound", probe.MessagesOfNewConfigurator());
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

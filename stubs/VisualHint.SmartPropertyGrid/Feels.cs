@@ -1,5 +1,6 @@
 // Part of a small stand-in for the VisualHint.SmartPropertyGrid property grid control,
 // written from this project's callers.
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -51,213 +52,120 @@ namespace VisualHint.SmartPropertyGrid
             return mInPlaceCtrl;
         }
 
-        /// <summary>Places the in-place control over the value cell.</summary>
+        /// <summary>Places the in-place control over the value cell (less the row's bottom grid line).</summary>
         public virtual void MoveControl(Rectangle valueRect, PropertyEnumerator propEnum, bool forceMove)
         {
-            if (mInPlaceCtrl != null && (forceMove || mInPlaceCtrl.Bounds != valueRect))
+            if (mInPlaceCtrl == null)
             {
-                mInPlaceCtrl.Bounds = valueRect;
+                return;
+            }
+            // The editor gets its window before it is sized: a composite editor may create its
+            // children's windows when resized, and under Mono a child window created before its
+            // parent's is left without a parent and never painted.
+            if (!mInPlaceCtrl.IsHandleCreated && mParentWnd.IsHandleCreated)
+            {
+                mInPlaceCtrl.Handle.ToInt64();
+            }
+            Rectangle bounds = new Rectangle(valueRect.X, valueRect.Y, valueRect.Width, Math.Max(0, valueRect.Height - 1));
+            if (forceMove || mInPlaceCtrl.Bounds != bounds)
+            {
+                mInPlaceCtrl.Bounds = bounds;
             }
         }
     }
 
     /// <summary>
-    /// Base of the feels the grid registers itself: creates its editor on first use, then points
-    /// it at the row and fills it each time it is shown.
+    /// A feel the grid registers itself: it creates its editor on first use, then points it at
+    /// the row, fills it and places it each time it is shown. No editor is shown for a read-only
+    /// value, except by the text feels (a read-only text box still lets the text be selected).
     /// </summary>
-    internal abstract class BuiltInFeel : PropertyFeel
+    internal sealed class BuiltInFeel : PropertyFeel
     {
-        protected BuiltInFeel(PropertyGrid grid, string name)
+        private readonly Func<Control> createEditor;
+        private readonly bool showWhenReadOnly;
+
+        public BuiltInFeel(PropertyGrid grid, string name, Func<Control> createEditor, bool showWhenReadOnly)
             : base(grid)
         {
             Name = name;
+            this.createEditor = createEditor;
+            this.showWhenReadOnly = showWhenReadOnly;
         }
 
         public override Control ShowControl(Rectangle valueRect, PropertyEnumerator propEnum)
         {
+            if (propEnum.Property.Value.ReadOnly && !showWhenReadOnly)
+            {
+                return null;
+            }
             if (mInPlaceCtrl == null)
             {
-                Control editor = CreateEditor();
-                if (editor == null)
+                mInPlaceCtrl = createEditor();
+                mInPlaceCtrl.Visible = false;
+                mInPlaceCtrl.Parent = mParentWnd;
+                if (mParentWnd.IsHandleCreated)
                 {
-                    return null;
+                    // The window first, then its children's (see PropertyFeel.MoveControl).
+                    mInPlaceCtrl.Handle.ToInt64();
                 }
-                editor.Visible = false;
-                editor.Parent = mParentWnd;
-                mInPlaceCtrl = editor;
             }
 
             mInPlaceCtrl.Font = propEnum.Property.Value.Font;
-            IInPlaceControl inPlace = mInPlaceCtrl as IInPlaceControl;
-            if (inPlace != null)
+            TextBoxBase textBox = mInPlaceCtrl as TextBoxBase;
+            if (textBox != null)
             {
-                inPlace.OwnerPropertyEnumerator = propEnum;
+                textBox.ReadOnly = propEnum.Property.Value.ReadOnly;
             }
-            FillEditor(propEnum);
+            ((IInPlaceControl)mInPlaceCtrl).OwnerPropertyEnumerator = propEnum;
             MoveControl(valueRect, propEnum, false);
             return base.ShowControl(valueRect, propEnum);
         }
 
-        /// <summary>Creates the editor, or returns null when the feel has none.</summary>
-        protected abstract Control CreateEditor();
-
-        /// <summary>Puts the row's value into the editor.</summary>
-        protected virtual void FillEditor(PropertyEnumerator propEnum)
+        public override void MoveControl(Rectangle valueRect, PropertyEnumerator propEnum, bool forceMove)
         {
-        }
-    }
-
-    /// <summary>"edit": a text box.</summary>
-    internal sealed class EditFeel : BuiltInFeel
-    {
-        public EditFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceTextbox(false);
-        }
-
-        protected override void FillEditor(PropertyEnumerator propEnum)
-        {
-            TextBox box = (TextBox)mInPlaceCtrl;
-            box.ReadOnly = propEnum.Property.Value.ReadOnly;
-            if (!box.Focused)
+            TextBoxBase textBox = mInPlaceCtrl as TextBoxBase;
+            if (textBox == null)
             {
-                box.Text = propEnum.Property.Value.DisplayString;
+                base.MoveControl(valueRect, propEnum, forceMove);
+                return;
+            }
+
+            // A text box starts where the value text starts, less its left margin, and is centred
+            // on the text height.
+            PropertyValue value = propEnum.Property.Value;
+            Rectangle bounds;
+            using (Graphics graphics = mParentWnd.CreateGraphics())
+            {
+                bounds = value.GetStringValueRect(graphics, valueRect, Point.Empty);
+            }
+            bounds.X -= value.EditboxLeftMargin == -1 ? PropertyGrid.GlobalTextMargin : value.EditboxLeftMargin;
+            int height = Math.Min(textBox.PreferredHeight, valueRect.Height - 1);
+            bounds = new Rectangle(bounds.X, valueRect.Y + (valueRect.Height - 1 - height) / 2, valueRect.Right - bounds.X, height);
+            if (forceMove || textBox.Bounds != bounds)
+            {
+                textBox.Bounds = bounds;
             }
         }
-    }
 
-    /// <summary>"list" and "editlist": a drop-down list, with typing allowed for "editlist".</summary>
-    internal sealed class ListFeel : BuiltInFeel
-    {
-        private readonly bool editable;
-
-        public ListFeel(PropertyGrid grid, string name, bool editable)
-            : base(grid, name)
+        /// <summary>Registers the grid's own feels.</summary>
+        internal static void RegisterAll(PropertyGrid grid)
         {
-            this.editable = editable;
+            Register(grid, "edit", () => new PropInPlaceTextbox(false), true);
+            Register(grid, "list", () => new PropInPlaceList(false), false);
+            Register(grid, "editlist", () => new PropInPlaceList(true), false);
+            Register(grid, "checkbox", () => new PropInPlaceCheckbox(), false);
+            Register(grid, "radiobutton", () => new PropInPlaceRadioButton(), false);
+            Register(grid, "datetime", () => new PropInPlaceDateTime(), false);
+            Register(grid, "updown", () => new PropInPlaceUpDown(), false);
+            Register(grid, "trackbar", () => new PropInPlaceTrackbar(), false);
+            Register(grid, "maskededit", () => new PropInPlaceMaskedTextbox(), true);
+            Register(grid, "fontbutton", () => new PropInPlaceFontButton(), false);
+            Register(grid, "button", () => new PropInPlaceButton(), false);
         }
 
-        protected override Control CreateEditor()
+        private static void Register(PropertyGrid grid, string name, Func<Control> createEditor, bool showWhenReadOnly)
         {
-            return new PropInPlaceList(editable);
-        }
-
-        protected override void FillEditor(PropertyEnumerator propEnum)
-        {
-            ((PropInPlaceList)mInPlaceCtrl).ActualText = propEnum.Property.Value.DisplayString;
-        }
-    }
-
-    /// <summary>"checkbox".</summary>
-    internal sealed class CheckboxFeel : BuiltInFeel
-    {
-        public CheckboxFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceCheckbox();
-        }
-    }
-
-    /// <summary>"radiobutton".</summary>
-    internal sealed class RadioButtonFeel : BuiltInFeel
-    {
-        public RadioButtonFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceRadioButton();
-        }
-    }
-
-    /// <summary>"datetime".</summary>
-    internal sealed class DateTimeFeel : BuiltInFeel
-    {
-        public DateTimeFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceDateTime();
-        }
-    }
-
-    /// <summary>"updown".</summary>
-    internal sealed class UpDownFeel : BuiltInFeel
-    {
-        public UpDownFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceUpDown();
-        }
-    }
-
-    /// <summary>"trackbar": no editor yet.</summary>
-    internal sealed class TrackbarFeel : BuiltInFeel
-    {
-        public TrackbarFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return null;
-        }
-    }
-
-    /// <summary>"maskededit": a text box for now (the mask is in the row's PropertyMaskedEditLook).</summary>
-    internal sealed class MaskedEditFeel : BuiltInFeel
-    {
-        public MaskedEditFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceTextbox(false);
-        }
-
-        protected override void FillEditor(PropertyEnumerator propEnum)
-        {
-            TextBox box = (TextBox)mInPlaceCtrl;
-            box.ReadOnly = propEnum.Property.Value.ReadOnly;
-            if (!box.Focused)
-            {
-                box.Text = propEnum.Property.Value.GetStringValue();
-            }
-        }
-    }
-
-    /// <summary>"fontbutton": a button that opens a font chooser.</summary>
-    internal sealed class FontButtonFeel : BuiltInFeel
-    {
-        public FontButtonFeel(PropertyGrid grid, string name)
-            : base(grid, name)
-        {
-        }
-
-        protected override Control CreateEditor()
-        {
-            return new PropInPlaceButton();
+            grid.RegisterFeel(name, new BuiltInFeel(grid, name, createEditor, showWhenReadOnly));
         }
     }
 }

@@ -33,8 +33,9 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>
         /// An up/down button was pressed. The base applies <c>e.Value</c>; when no handler replaced
         /// the shown text, it first steps it itself (to the next or previous displayed value, or by
-        /// one for numbers). A non-realtime up/down editor only shows the new text (it commits it
-        /// when left); otherwise the value is set and a change is reported.
+        /// one for numbers). A text the value would refuse is not applied. A non-realtime up/down
+        /// editor only shows the new text (it commits it when left); otherwise the value is set
+        /// and a change is reported.
         /// </summary>
         protected virtual void OnPropertyUpDown(PropertyUpDownEventArgs e)
         {
@@ -49,21 +50,34 @@ namespace VisualHint.SmartPropertyGrid
             {
                 text = StepText(row.Value, text, e.ButtonPressed == PropertyUpDownEventArgs.UpDownButtons.UbUp);
             }
+            if (text == null || !InPlaceEditing.Accepts(row.Value, text))
+            {
+                return;
+            }
 
-            PropInPlaceUpDown upDown = inPlaceControl as PropInPlaceUpDown;
-            if (upDown != null && inPlaceRow == row && !upDown.RealtimeChange)
+            PropInPlaceUpDown upDown = inPlaceRow == row ? inPlaceControl as PropInPlaceUpDown : null;
+            if (upDown != null && !upDown.RealtimeChange)
             {
                 upDown.Text = text;
                 return;
             }
-
             InPlaceEditing.CommitText(e.PropertyEnum, text);
+            if (upDown != null)
+            {
+                upDown.Text = row.Value.DisplayString;
+            }
         }
 
         /// <summary>Called by an up/down editor when one of its buttons is pressed.</summary>
         internal void RaisePropertyUpDown(PropertyEnumerator propEnum, string shownText, PropertyUpDownEventArgs.UpDownButtons button)
         {
             OnPropertyUpDown(new PropertyUpDownEventArgs((PropertyEnumerator)propEnum.Clone(), shownText, button));
+        }
+
+        /// <summary>Called by a button editor when its button is clicked.</summary>
+        internal void RaisePropertyButtonClicked(PropertyEnumerator propEnum)
+        {
+            OnPropertyButtonClicked(new PropertyButtonClickedEventArgs((PropertyEnumerator)propEnum.Clone()));
         }
 
         /// <summary>Called by the feels just before their control is made visible.</summary>
@@ -146,12 +160,12 @@ namespace VisualHint.SmartPropertyGrid
             inPlaceControl = null;
             inPlaceFeel = null;
             inPlaceRow = null;
-            bool hadFocus = control.ContainsFocus;
-            control.Visible = false;
-            if (hadFocus)
+            // The focus leaves the editor before it is hidden, so that it commits its text.
+            if (control.ContainsFocus)
             {
                 internalGrid.Focus();
             }
+            control.Visible = false;
             OnInPlaceCtrlHidden(new InPlaceCtrlVisibleEventArgs(propEnum, control));
         }
 

@@ -74,8 +74,9 @@ namespace VisualHint.SmartPropertyGrid
 
         /// <summary>
         /// Hands the message to the managed control behind the handle: EM_GETMARGINS returns the
-        /// text box margins (low word left, high word right), WM_CHAR types the character into a
-        /// text box, WM_SETFOCUS focuses the control and WM_KILLFOCUS gives the focus to its parent.
+        /// text box margins (low word left, high word right), WM_CHAR goes through the control's
+        /// message handling (a text box types it, other controls raise KeyPress), WM_SETFOCUS
+        /// focuses the control and WM_KILLFOCUS gives the focus to its parent.
         /// </summary>
         public static int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam)
         {
@@ -90,8 +91,9 @@ namespace VisualHint.SmartPropertyGrid
                 case EM_GETMARGINS:
                     return control is TextBoxBase ? (TextBoxMargin | (TextBoxMargin << 16)) : 0;
                 case WM_CHAR:
-                    TypeChar(control, (char)wParam);
-                    return 0;
+                    Message message = Message.Create(hWnd, msg, new IntPtr(wParam), new IntPtr(lParam));
+                    control.WindowTarget.OnMessage(ref message);
+                    return message.Result.ToInt32();
                 case WM_SETFOCUS:
                     control.Focus();
                     return 0;
@@ -126,29 +128,6 @@ namespace VisualHint.SmartPropertyGrid
         public static int HiWord(int value)
         {
             return (value >> 16) & 0xFFFF;
-        }
-
-        private static void TypeChar(Control control, char ch)
-        {
-            TextBoxBase textBox = control as TextBoxBase;
-            if (textBox == null || textBox.ReadOnly)
-            {
-                return;
-            }
-
-            if (ch == '\b')
-            {
-                if (textBox.SelectionLength == 0 && textBox.SelectionStart > 0)
-                {
-                    textBox.SelectionStart--;
-                    textBox.SelectionLength = 1;
-                }
-                textBox.SelectedText = string.Empty;
-            }
-            else if (!char.IsControl(ch))
-            {
-                textBox.SelectedText = ch.ToString();
-            }
         }
 
         /// <summary>The DT_ alignment and wrapping bits have the same values as TextFormatFlags.</summary>

@@ -18,22 +18,12 @@ static int ignore_error(Display *display, XErrorEvent *error)
     return 0;
 }
 
-static Window outer_window(Display *display, Window window)
+/* The parent of a window, or 0 when the window cannot be queried. */
+static Window parent_of(Display *display, Window window, Window *root)
 {
-    Window root, parent, *children = NULL;
+    Window parent, *children = NULL;
     unsigned int count = 0;
-    if (!XQueryTree(display, window, &root, &parent, &children, &count))
-        return 0;
-    if (children)
-        XFree(children);
-    return parent == root ? window : parent;
-}
-
-static Window parent_of(Display *display, Window window)
-{
-    Window root, parent, *children = NULL;
-    unsigned int count = 0;
-    if (!XQueryTree(display, window, &root, &parent, &children, &count))
+    if (!XQueryTree(display, window, root, &parent, &children, &count))
         return 0;
     if (children)
         XFree(children);
@@ -44,7 +34,7 @@ static Window parent_of(Display *display, Window window)
 intptr_t SetParent(intptr_t child, intptr_t new_parent)
 {
     Display *display = XOpenDisplay(NULL);
-    Window outer, previous;
+    Window root = 0, outer, previous;
     XErrorHandler old_handler;
     if (display == NULL || child == 0 || new_parent == 0)
     {
@@ -54,8 +44,11 @@ intptr_t SetParent(intptr_t child, intptr_t new_parent)
     }
     failed = 0;
     old_handler = XSetErrorHandler(ignore_error);
-    outer = outer_window(display, (Window)child);
-    previous = outer ? parent_of(display, outer) : 0;
+    /* The outer window is the client window's parent, unless that is already the root. */
+    outer = parent_of(display, (Window)child, &root);
+    if (outer == root)
+        outer = (Window)child;
+    previous = outer ? parent_of(display, outer, &root) : 0;
     if (previous)
     {
         XReparentWindow(display, outer, (Window)new_parent, 0, 0);

@@ -35,7 +35,8 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>
         /// Shows the in-place control for the row and returns it (null when there is none). The
         /// base makes <see cref="mInPlaceCtrl"/> visible, first letting the grid raise
-        /// OnInPlaceCtrlVisible when the control is not already its shown editor; derived feels
+        /// OnInPlaceCtrlVisible, each time the control is placed for a row (also when it is
+        /// already shown: a derived feel may have just reset what a handler sets); derived feels
         /// create, fill and move the control, then call the base.
         /// </summary>
         public virtual Control ShowControl(Rectangle valueRect, PropertyEnumerator propEnum)
@@ -44,10 +45,7 @@ namespace VisualHint.SmartPropertyGrid
             {
                 return null;
             }
-            if (mPropCtrl.InPlaceControl != mInPlaceCtrl)
-            {
-                mPropCtrl.OnInPlaceControlShowing(mInPlaceCtrl, propEnum);
-            }
+            mPropCtrl.OnInPlaceControlShowing(mInPlaceCtrl, propEnum);
             mInPlaceCtrl.Visible = true;
             return mInPlaceCtrl;
         }

@@ -298,7 +298,7 @@ namespace VisualHint.SmartPropertyGrid
                 Margin = Padding.Empty,
                 Padding = Padding.Empty
             };
-            dropDown = new ToolStripDropDown { Padding = Padding.Empty, DropShadowEnabled = false };
+            dropDown = new EditorDropDown { Padding = Padding.Empty, DropShadowEnabled = false };
             dropDown.Items.Add(host);
             control.MouseUp += (sender, e) =>
             {
@@ -326,6 +326,11 @@ namespace VisualHint.SmartPropertyGrid
             {
                 dropDownClosedAt = Environment.TickCount;
                 dropDown = null;
+                // The focus was in the drop-down: back to the editor, unless a click elsewhere took it.
+                if (e.CloseReason != ToolStripDropDownCloseReason.AppClicked && Visible)
+                {
+                    Focus();
+                }
                 Invalidate();
                 shown.BeginInvoke(new Action(shown.Dispose));
             };
@@ -343,7 +348,6 @@ namespace VisualHint.SmartPropertyGrid
                 return;
             }
             dropDown.Close(ToolStripDropDownCloseReason.ItemClicked);
-            Focus();
             string text = picked as string;
             if (text == null)
             {
@@ -354,6 +358,31 @@ namespace VisualHint.SmartPropertyGrid
             if (RealtimeChange)
             {
                 ValidateTextInternal();
+            }
+        }
+
+        /// <summary>
+        /// The drop-down. Mono gives it the keys typed while it is shown, and its item navigation
+        /// would take the arrows, Enter and Escape: they are left to the hosted content. Mono
+        /// also keeps a drop-down shown without an owner item as that keyboard capture when
+        /// code closes it (only a click elsewhere releases it): keys go to it, and once it is
+        /// disposed the next click fails in Application.RunLoop. A click on an item releases
+        /// the capture, so each close is reported as a click on the hosted content.
+        /// </summary>
+        private sealed class EditorDropDown : ToolStripDropDown
+        {
+            protected override bool ProcessDialogKey(Keys keyData)
+            {
+                return false;
+            }
+
+            protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+            {
+                if (Items.Count > 0)
+                {
+                    OnItemClicked(new ToolStripItemClickedEventArgs(Items[0]));
+                }
+                base.OnClosed(e);
             }
         }
     }

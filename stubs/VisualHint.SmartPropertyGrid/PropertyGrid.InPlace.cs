@@ -169,6 +169,24 @@ namespace VisualHint.SmartPropertyGrid
             OnInPlaceCtrlHidden(new InPlaceCtrlVisibleEventArgs(propEnum, control));
         }
 
+        /// <summary>
+        /// A change of the row was reported: the text boxes editing it (an editor or a part of
+        /// one) show the value the row holds now, also while focused, since a handler may have
+        /// refused the change and restored the old value. Leaving them then commits nothing.
+        /// </summary>
+        private static void ShowValueInTextBoxes(Control parent, Property row)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                PropInPlaceTextbox textBox = control as PropInPlaceTextbox;
+                if (textBox != null && textBox.OwnerPropertyEnumerator != null && textBox.OwnerPropertyEnumerator.Property == row)
+                {
+                    textBox.RevertText();
+                }
+                ShowValueInTextBoxes(control, row);
+            }
+        }
+
         /// <summary>The shown text stepped up or down: through the displayed values, or by one for numbers.</summary>
         private static string StepText(PropertyValue value, string text, bool up)
         {

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace VisualHint.SmartPropertyGrid
@@ -76,11 +77,10 @@ namespace VisualHint.SmartPropertyGrid
         /// </summary>
         internal void OnRowsMouseDown(MouseEventArgs e)
         {
-            bool editorHadFocus = EditorHasFocus;
-            internalGrid.Focus();
+            bool editorKeptFocus = LeaveEditor();
             OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, e.X + internalGrid.Left, e.Y + internalGrid.Top, e.Delta));
             Property row = GetRowAt(e.Location);
-            if (row == null || e.Button != MouseButtons.Left || (editorHadFocus && EditorHasFocus))
+            if (row == null || e.Button != MouseButtons.Left || editorKeptFocus)
             {
                 // An editor that refused its text took the focus back: the selection stays.
                 return;
@@ -228,6 +228,37 @@ namespace VisualHint.SmartPropertyGrid
             }
         }
 
+        /// <summary>
+        /// A character typed on the rows starts editing: the shown editor takes the focus and the
+        /// character, as if typed into it (a text box first selects its text, which the character
+        /// replaces).
+        /// </summary>
+        internal void OnRowsKeyPress(KeyPressEventArgs e)
+        {
+            if (inPlaceControl == null || char.IsControl(e.KeyChar))
+            {
+                return;
+            }
+            inPlaceControl.Focus();
+            Control target = inPlaceControl;
+            Control focusedChild;
+            while ((focusedChild = target.Controls.Cast<Control>().FirstOrDefault(c => c.ContainsFocus)) != null)
+            {
+                target = focusedChild;
+            }
+            if (!target.Focused)
+            {
+                return;
+            }
+            TextBoxBase textBox = target as TextBoxBase;
+            if (textBox != null)
+            {
+                textBox.SelectAll();
+            }
+            Win32Calls.SendMessage(target.Handle, Win32Calls.WM_CHAR, e.KeyChar, 0);
+            e.Handled = true;
+        }
+
         /// <summary>Tab and Return, pressed on the rows or in an editor that did not use them.</summary>
         internal bool OnRowsDialogKey(Keys keyData)
         {
@@ -252,11 +283,50 @@ namespace VisualHint.SmartPropertyGrid
                 if (!MoveSelection(1, false) && EditorHasFocus)
                 {
                     // On the last row Return just leaves the editor, which commits it.
-                    internalGrid.Focus();
+                    LeaveEditor();
                 }
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Moves the focus to the rows, which commits the editor. True when the editor kept (or
+        /// got back) the focus because it refused its text: such a text box keeps the refused
+        /// text and focuses itself again while it is left, which under Mono the rows' focus
+        /// overrides (a click has even moved the focus before the rows hear of it). So a text
+        /// box of the editor still holding a text other than its row's value gets the focus
+        /// back here, its text selected.
+        /// </summary>
+        internal bool LeaveEditor()
+        {
+            Control editor = inPlaceControl;
+            internalGrid.Focus();
+            PropInPlaceTextbox refused = editor != null && editor == inPlaceControl ? RefusingTextBox(editor) : null;
+            if (refused != null)
+            {
+                refused.Focus();
+                refused.SelectAll();
+            }
+            return EditorHasFocus;
+        }
+
+        private static PropInPlaceTextbox RefusingTextBox(Control control)
+        {
+            PropInPlaceTextbox textBox = control as PropInPlaceTextbox;
+            if (textBox != null && textBox.Visible && !textBox.ReadOnly && !textBox.ShowsValue)
+            {
+                return textBox;
+            }
+            foreach (Control child in control.Controls)
+            {
+                textBox = RefusingTextBox(child);
+                if (textBox != null)
+                {
+                    return textBox;
+                }
+            }
+            return null;
         }
 
         /// <summary>Up and Down typed into a one-line text box editor move the selection like on the rows.</summary>
@@ -410,14 +480,9 @@ namespace VisualHint.SmartPropertyGrid
             }
 
             bool editorHadFocus = EditorHasFocus;
-            if (editorHadFocus)
+            if (LeaveEditor())
             {
-                // Leaving the editor commits it; an editor that refuses its text takes the focus back and stays.
-                internalGrid.Focus();
-                if (EditorHasFocus)
-                {
-                    return true;
-                }
+                return true;
             }
             SelectProperty(new PropertyEnumerator(this, rows[index]));
             if ((editorHadFocus || focusEditor) && inPlaceControl != null)

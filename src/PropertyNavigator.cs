@@ -116,6 +116,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <param name="e">A <see cref="T:System.Windows.Forms.MouseEventArgs"/> that contains the event data.</param>
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            // Windows focuses the tree on a right-button press before this is raised; Mono does not.
+            if (e.Button == MouseButtons.Right)
+            {
+                this.Focus();
+            }
             // First check that the parent control has focus.
             if (this.Focused)
             {

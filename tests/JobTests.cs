@@ -171,18 +171,26 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Show(new PropertyConfiguratorModal(null, adapter), null, null, "T", form =>
             {
                 TreeView tree = Find<TreeView>(form);
+                Find<Grid>(form).InternalGrid.Focus();
+                Rectangle motor = tree.Nodes[0].Bounds;
+                int at = ((motor.Top + 2) << 16) | (motor.Left + 2);
+                foreach (int msg in new[] { 0x0204, 0x0205 })
+                {
+                    Message press = Message.Create(tree.Handle, msg, new IntPtr(msg == 0x0204 ? 2 : 0), new IntPtr(at));
+                    tree.WindowTarget.OnMessage(ref press);
+                }
+                ContextMenuStrip menu = tree.Nodes[0].ContextMenuStrip;
+                menu.Show(tree, motor.Location);
+                Assert.Equal(new[] { "Reset", "Copy" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+                menu.Items[1].PerformClick();
+                Assert.Same(adapter.Motor, clicks.Single().Node);
+                Assert.Equal(1, clicks.Single().MenuIndex);
+
                 selections.Clear();
                 tree.SelectedNode = tree.Nodes[0];
                 Assert.Same(adapter.Motor, selections.Single().Selected);
                 Assert.Same(adapter.Sensor, selections.Single().Previous);
                 Assert.Equal(new[] { "General", "Mode" }, Rows(form).Select(r => r.DisplayName));
-
-                ContextMenuStrip menu = tree.Nodes[0].ContextMenuStrip;
-                menu.Show(tree, Point.Empty);
-                Assert.Equal(new[] { "Reset", "Copy" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
-                menu.Items[1].PerformClick();
-                Assert.Same(adapter.Motor, clicks.Single().Node);
-                Assert.Equal(1, clicks.Single().MenuIndex);
                 Button(form, "Cancel").PerformClick();
             });
         }

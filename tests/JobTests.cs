@@ -339,8 +339,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                 Grid grid = Find<Grid>(form);
                 grid.InternalGrid.Focus();
                 grid.SelectProperty(Enumerator(form, "Speed"));
-                Message f1 = Message.Create(grid.InternalGrid.Handle, 0x0100, new IntPtr((int)Keys.F1), IntPtr.Zero);
-                grid.InternalGrid.WindowTarget.OnMessage(ref f1);
+                PressF1(grid);
                 Assert.Equal(7, help.Calls.Last().Item1);
                 Button(form, "Cancel").PerformClick();
             });
@@ -350,9 +349,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
         public void J12_NonModalConfigurator_ShowsInTheHostWindowAndUpdates()
         {
             var adapter = new JobAdapter();
+            var help = new HelpRecorder();
             object data = new object(), other = new object();
             using (Form host = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(200, 200), Size = new Size(500, 400) })
-            using (var configurator = new PropertyConfiguratorNonModale(null, adapter))
+            using (var configurator = new PropertyConfiguratorNonModale(help, adapter))
             {
                 host.Show();
                 configurator.Show(host.Handle.ToInt32(), data, null);
@@ -364,6 +364,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                 Assert.True(host.RectangleToScreen(host.ClientRectangle).Contains(form.PointToScreen(Point.Empty)));
                 Assert.Equal(new[] { "Motor", "Sensor" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Assert.False(Button(form, "OK").Visible);
+
+                Grid grid = Find<Grid>(form);
+                grid.InternalGrid.Focus();
+                grid.SelectProperty(Enumerator(form, "Speed"));
+                PressF1(grid);
+                Assert.Equal(7, help.Calls.Single().Item1);
 
                 adapter.Motor.DisplayName = "Engine";
                 configurator.Update(other, null);
@@ -472,6 +478,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             editor.Focus();
             editor.Text = text;
             Find<TreeView>(form).Focus();
+        }
+
+        private static void PressF1(Grid grid)
+        {
+            Message f1 = Message.Create(grid.InternalGrid.Handle, 0x0100, new IntPtr((int)Keys.F1), IntPtr.Zero);
+            grid.InternalGrid.WindowTarget.OnMessage(ref f1);
         }
 
         private static BaseMessage[] MessagesSince(int count)

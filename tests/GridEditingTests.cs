@@ -168,6 +168,25 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Assert.Empty(changes);
         }
 
+        [Fact]
+        public void ItemChanges_UpdateTheRowsReadOnlyRangeVisibilityAndDisplayedValues()
+        {
+            name.ReadOnly = true;
+            name.FirePropertyItemChanged(PropertyItemChangeStates.ReadOnly);
+            count.Range = new PropertyValueRange<int>(0, 100, 1);
+            count.FirePropertyItemChanged(PropertyItemChangeStates.Range);
+            channel.Modified = ModificationType.Dependend;
+            ((PropertyListboxCtrl)channel.PropertyControl).DisplayValues = new[] { "X", "Y", "Z" };
+            channel.FirePropertyItemChanged(PropertyItemChangeStates.DisplayValues);
+            locked.Visible = false;
+            locked.FirePropertyItemChanged(PropertyItemChangeStates.Visible);
+
+            Assert.True(Row("Name").Value.ReadOnly);
+            Assert.True(Row("Count").Value.SetValue(50));
+            Assert.Equal(new[] { "X", "Y", "Z" }, Row("Channel").Value.GetDisplayedValues());
+            Assert.Throws<ArgumentException>(() => Row("Locked"));
+        }
+
         private Property Row(string displayName)
         {
             for (PropertyEnumerator row = Grid.FirstDisplayedProperty; row.Property != null; row.MoveNext())

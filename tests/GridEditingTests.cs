@@ -114,11 +114,33 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
         }
 
         [Fact]
-        public void CheckboxEditor_Click_TogglesTheBool()
+        public void ReadOnlyTextValue_RefusesTypedText_FromTheStart_AndAfterItemChanges()
         {
-            Control editor = Edit("Active");
+            ItemValue tag = new ItemValue("Tag", "fixed") { PropertyControl = new PropertyTextboxCtrl(false), ReadOnly = true };
+            PropertyNode node = new PropertyNode("General");
+            node.PropertyItems.Add(tag);
+            configurator.ParameterManager.Populate(new List<IPropertyNode> { node });
+            Assert.False(TypeInto(Edit("Tag"), "abc"));
 
-            Click(editor, 5, editor.Height / 2);
+            tag.ReadOnly = false;
+            tag.FirePropertyItemChanged(PropertyItemChangeStates.ReadOnly);
+            Assert.True(TypeInto(Grid.InPlaceControl, "abc"));
+            Assert.Equal("abc", tag.Value);
+
+            tag.ReadOnly = true;
+            tag.FirePropertyItemChanged(PropertyItemChangeStates.ReadOnly);
+            Assert.False(TypeInto(Grid.InPlaceControl, "xyz"));
+            Assert.Equal("abc", tag.Value);
+            Assert.Single(changes);
+        }
+
+        [Fact]
+        public void CheckboxEditor_OneClickOnAnUnselectedRow_TogglesTheBool()
+        {
+            Rectangle valueCell = Edit("Active").Bounds;
+            Edit("Name");
+
+            Click(Grid.InternalGrid, valueCell.X + 5, valueCell.Y + valueCell.Height / 2);
 
             Assert.Equal(false, active.Value);
             Assert.Equal("No", Row("Active").Value.DisplayString);
@@ -212,6 +234,18 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Assert.NotNull(Grid.InPlaceControl);
             Assert.True(Grid.InPlaceControl.Visible);
             return Grid.InPlaceControl;
+        }
+
+        /// <summary>Types the text into the focused text box and presses Enter; true when the box took the text.</summary>
+        private static bool TypeInto(Control editor, string text)
+        {
+            TextBox box = (TextBox)editor;
+            box.Focus();
+            box.SelectAll();
+            Type(box, text);
+            bool taken = box.Text == text;
+            Key(box, Keys.Enter, '\r');
+            return taken;
         }
 
         private static void Send(Control control, int msg, int wParam, int lParam)

@@ -34,16 +34,21 @@ namespace VisualHint.SmartPropertyGrid
 
         /// <summary>
         /// Shows the in-place control for the row and returns it (null when there is none). The
-        /// base makes <see cref="mInPlaceCtrl"/> visible, first letting the grid raise
-        /// OnInPlaceCtrlVisible, each time the control is placed for a row (also when it is
-        /// already shown: a derived feel may have just reset what a handler sets); derived feels
-        /// create, fill and move the control, then call the base.
+        /// base makes <see cref="mInPlaceCtrl"/> (a text box read-only as the value is) visible,
+        /// first letting the grid raise OnInPlaceCtrlVisible, each time the control is placed for
+        /// a row (also when it is already shown: a derived feel may have just reset what a
+        /// handler sets); derived feels create, fill and move the control, then call the base.
         /// </summary>
         public virtual Control ShowControl(Rectangle valueRect, PropertyEnumerator propEnum)
         {
             if (mInPlaceCtrl == null)
             {
                 return null;
+            }
+            TextBoxBase textBox = mInPlaceCtrl as TextBoxBase;
+            if (textBox != null)
+            {
+                textBox.ReadOnly = propEnum.Property.Value.ReadOnly;
             }
             mPropCtrl.OnInPlaceControlShowing(mInPlaceCtrl, propEnum);
             mInPlaceCtrl.Visible = true;
@@ -109,11 +114,6 @@ namespace VisualHint.SmartPropertyGrid
             }
 
             mInPlaceCtrl.Font = propEnum.Property.Value.Font;
-            TextBoxBase textBox = mInPlaceCtrl as TextBoxBase;
-            if (textBox != null)
-            {
-                textBox.ReadOnly = propEnum.Property.Value.ReadOnly;
-            }
             ((IInPlaceControl)mInPlaceCtrl).OwnerPropertyEnumerator = propEnum;
             MoveControl(valueRect, propEnum, false);
             return base.ShowControl(valueRect, propEnum);

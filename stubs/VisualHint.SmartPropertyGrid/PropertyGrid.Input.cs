@@ -11,7 +11,7 @@ namespace VisualHint.SmartPropertyGrid
     /// <summary>
     /// Mouse, keys and scrolling on the rows, handed over by <see cref="InternalGrid"/>.
     /// <list type="bullet">
-    /// <item>A click selects a row (a click on the value cell then focuses its editor, unless the
+    /// <item>A click selects a row (a click on the value cell then reaches its editor, unless the
     /// editor forbids the click-through); a click on the expand glyph, or a double click on a row
     /// with children, expands or collapses it; a click on a hyperlink raises
     /// HyperLinkPropertyClickedEvent; the column line can be dragged.</item>
@@ -28,7 +28,11 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>How near the column line (in pixels) the mouse grabs it.</summary>
         private const int SplitterGrip = 3;
 
+        private const int WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202;
+
         private bool draggingSplitter;
+        /// <summary>The control a press was passed through to, until the release follows it.</summary>
+        private Control clickThroughTarget;
         private bool updatingScrollBar;
 
         private bool EditorHasFocus
@@ -77,6 +81,7 @@ namespace VisualHint.SmartPropertyGrid
         /// </summary>
         internal void OnRowsMouseDown(MouseEventArgs e)
         {
+            clickThroughTarget = null;
             bool editorKeptFocus = LeaveEditor();
             OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, e.X + internalGrid.Left, e.Y + internalGrid.Top, e.Delta));
             Property row = GetRowAt(e.Location);
@@ -139,6 +144,12 @@ namespace VisualHint.SmartPropertyGrid
 
         internal void OnRowsMouseUp(MouseEventArgs e)
         {
+            Control target = clickThroughTarget;
+            clickThroughTarget = null;
+            if (target != null && e.Button == MouseButtons.Left)
+            {
+                SendMouseMessage(target, WM_LBUTTONUP, target.PointToClient(internalGrid.PointToScreen(e.Location)));
+            }
             if (draggingSplitter)
             {
                 draggingSplitter = false;
@@ -516,7 +527,12 @@ namespace VisualHint.SmartPropertyGrid
             return false;
         }
 
-        /// <summary>After a click on the value cell, the shown editor takes the focus unless it forbids it at that point.</summary>
+        /// <summary>
+        /// After a click on the value cell, the press reaches the shown editor at that point (its
+        /// innermost child there), as if the editor had been there, unless the editor forbids it;
+        /// the release follows in <see cref="OnRowsMouseUp"/>. A text box is only focused, with its
+        /// text selected.
+        /// </summary>
         private void ClickThroughToEditor(Property row, Point point)
         {
             Control editor = inPlaceControl;
@@ -524,12 +540,34 @@ namespace VisualHint.SmartPropertyGrid
             {
                 return;
             }
+            Point local = new Point(point.X - editor.Left, point.Y - editor.Top);
             IInPlaceControl inPlace = editor as IInPlaceControl;
-            if (inPlace != null && inPlace.OnForbidClickThrough(new Point(point.X - editor.Left, point.Y - editor.Top)))
+            if (inPlace != null && inPlace.OnForbidClickThrough(local))
             {
                 return;
             }
-            FocusEditor();
+            Control target = editor;
+            for (Control child = target.GetChildAtPoint(local); child != null && child.Visible; child = target.GetChildAtPoint(local))
+            {
+                local.Offset(-child.Left, -child.Top);
+                target = child;
+            }
+            if (target is TextBoxBase)
+            {
+                FocusEditor();
+                return;
+            }
+            clickThroughTarget = target;
+            SendMouseMessage(target, WM_LBUTTONDOWN, local);
+            // The target does not keep the mouse: the release comes to the rows and is passed on.
+            target.Capture = false;
+        }
+
+        /// <summary>A left button message at <paramref name="point"/> of the control, handled by it as if it came from the mouse.</summary>
+        private static void SendMouseMessage(Control control, int msg, Point point)
+        {
+            Message message = Message.Create(control.Handle, msg, new IntPtr(msg == WM_LBUTTONDOWN ? 1 : 0), new IntPtr((point.Y << 16) | (point.X & 0xFFFF)));
+            control.WindowTarget.OnMessage(ref message);
         }
 
         private void FocusEditor()

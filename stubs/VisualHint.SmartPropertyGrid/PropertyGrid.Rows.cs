@@ -357,6 +357,16 @@ namespace VisualHint.SmartPropertyGrid
             InvalidateGrid();
         }
 
+        /// <summary>A row's value became read-only or writable: repaint, and show the selected row's editor anew for it.</summary>
+        internal void OnRowReadOnlyChanged(Property row)
+        {
+            InvalidateGrid();
+            if (updateCount == 0 && row == selectedRow)
+            {
+                ShowSelectedInPlaceControl();
+            }
+        }
+
         /// <summary>A row's value changed: repaint, and refill the shown editor if it is the row's.</summary>
         internal void OnRowValueChanged(Property row)
         {

@@ -85,7 +85,7 @@ namespace VisualHint.SmartPropertyGrid
             set
             {
                 readOnly = value;
-                Grid.OnRowAppearanceChanged(owner);
+                Grid.OnRowReadOnlyChanged(owner);
             }
         }
 

@@ -129,8 +129,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             configuratorDialogForm.PropuserControl = ConfiguratorUserControl;
 
             // On the first opening dialogSize and dialogLocation may still be default (empty)
-            // values if the config file gave no usable size.
-            configuratorDialogForm.Size = dialogSize;
+            // values if the config file gave no usable size; the form then keeps its own size
+            // (Mono does not raise an empty size to the MinimumSize).
+            if (!dialogSize.IsEmpty)
+            {
+                configuratorDialogForm.Size = dialogSize;
+            }
             configuratorDialogForm.Location = dialogLocation;
             if (!dialogLocation.IsEmpty)
             {

@@ -225,7 +225,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <param name="height">The height.</param>
         public void SetContentSize(int width, int height)
         {
-            // Sizes the hosting form; the docked control follows it.
+            // Sizes the hosting form; the docked control follows it. The form stays at the host's
+            // top-left corner: a size change places it at its Location, which Mono reports in
+            // screen coordinates for the reparented form.
+            this.configuratorDialogForm.Location = Point.Empty;
             this.configuratorDialogForm.ClientSize = new Size(width, height);
             this.configuratorDialogForm.Refresh();
         }

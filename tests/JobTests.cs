@@ -300,6 +300,22 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                 hasLayout(form);
                 form.Close();
             });
+
+            // A configured size below the minimum is ignored: the dialog still opens usable.
+            int configuredWidth = PropertyConfiguratorSettings.dialogWidth;
+            PropertyConfiguratorSettings.dialogWidth = 300;
+            try
+            {
+                Show(new PropertyConfiguratorModal(null, new JobAdapter()), null, null, "T", form =>
+                {
+                    Assert.True(form.Width >= form.MinimumSize.Width && form.Height >= form.MinimumSize.Height, form.Size.ToString());
+                    form.Close();
+                });
+            }
+            finally
+            {
+                PropertyConfiguratorSettings.dialogWidth = configuredWidth;
+            }
         }
 
         [Fact]
@@ -377,7 +393,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                 Assert.Equal("Engine", tree.Nodes[0].Text);
 
                 configurator.SetContentSize(400, 300);
-                Assert.Equal(new Size(400, 300), form.ClientSize);
+                Application.DoEvents();
+                configurator.SetContentSize(420, 320);
+                Application.DoEvents();
+                Assert.Equal(new Size(420, 320), form.ClientSize);
+                Assert.Equal(host.PointToScreen(Point.Empty), form.PointToScreen(Point.Empty));
                 configurator.PropertyConfiguratorUserControlReadOnly = true;
                 Assert.False(Find<Grid>(form).Enabled);
                 configurator.Visible = false;

@@ -279,14 +279,16 @@ namespace ExampleAdapter
         }
 
         /// <summary>
-        /// The custom control stands for a calibration run: its result is written into the value,
-        /// which the configurator shows as a triggered change.
+        /// The custom control stands for a calibration run, the adapter's own action: its result is
+        /// written into the model at once and into the value, which the configurator shows as a
+        /// triggered change.
         /// </summary>
         private void OnPropertyButtonClicked(object sender, PropertyButtonClickedEventArgs e)
         {
             if (e.Property == calibration)
             {
-                calibration.Value = "calibrated " + DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+                model.Calibration = "calibrated " + DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+                calibration.Value = model.Calibration;
                 calibration.Modified = ModificationType.Triggered;
                 calibration.FirePropertyItemChanged(PropertyItemChangeStates.Value);
             }

@@ -28,8 +28,6 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>How near the column line (in pixels) the mouse grabs it.</summary>
         private const int SplitterGrip = 3;
 
-        private const int WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202;
-
         private bool draggingSplitter;
         /// <summary>The control a press was passed through to, until the release follows it.</summary>
         private Control clickThroughTarget;
@@ -148,7 +146,7 @@ namespace VisualHint.SmartPropertyGrid
             clickThroughTarget = null;
             if (target != null && e.Button == MouseButtons.Left)
             {
-                SendMouseMessage(target, WM_LBUTTONUP, target.PointToClient(internalGrid.PointToScreen(e.Location)));
+                SendMouseMessage(target, Win32Calls.WM_LBUTTONUP, target.PointToClient(internalGrid.PointToScreen(e.Location)));
             }
             if (draggingSplitter)
             {
@@ -558,7 +556,7 @@ namespace VisualHint.SmartPropertyGrid
                 return;
             }
             clickThroughTarget = target;
-            SendMouseMessage(target, WM_LBUTTONDOWN, local);
+            SendMouseMessage(target, Win32Calls.WM_LBUTTONDOWN, local);
             // The target does not keep the mouse: the release comes to the rows and is passed on.
             target.Capture = false;
         }
@@ -566,8 +564,7 @@ namespace VisualHint.SmartPropertyGrid
         /// <summary>A left button message at <paramref name="point"/> of the control, handled by it as if it came from the mouse.</summary>
         private static void SendMouseMessage(Control control, int msg, Point point)
         {
-            Message message = Message.Create(control.Handle, msg, new IntPtr(msg == WM_LBUTTONDOWN ? 1 : 0), new IntPtr((point.Y << 16) | (point.X & 0xFFFF)));
-            control.WindowTarget.OnMessage(ref message);
+            Win32Calls.SendMessage(control.Handle, msg, msg == Win32Calls.WM_LBUTTONDOWN ? 1 : 0, (point.Y << 16) | (point.X & 0xFFFF));
         }
 
         private void FocusEditor()

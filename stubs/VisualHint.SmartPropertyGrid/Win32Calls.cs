@@ -27,6 +27,8 @@ namespace VisualHint.SmartPropertyGrid
         public const int WM_SETFOCUS = 0x0007;
         public const int WM_KILLFOCUS = 0x0008;
         public const int WM_CHAR = 0x0102;
+        public const int WM_LBUTTONDOWN = 0x0201;
+        public const int WM_LBUTTONUP = 0x0202;
         public const int EM_GETMARGINS = 0x00D4;
 
         /// <summary>Left and right inner margin, in pixels, reported for text boxes.</summary>
@@ -74,8 +76,9 @@ namespace VisualHint.SmartPropertyGrid
 
         /// <summary>
         /// Hands the message to the managed control behind the handle: EM_GETMARGINS returns the
-        /// text box margins (low word left, high word right), WM_CHAR goes through the control's
-        /// message handling (a text box types it, other controls raise KeyPress), WM_SETFOCUS
+        /// text box margins (low word left, high word right), WM_CHAR and the left button messages
+        /// go through the control's message handling (a text box types a character, other controls
+        /// raise KeyPress; a press or release is handled as one from the mouse), WM_SETFOCUS
         /// focuses the control and WM_KILLFOCUS gives the focus to its parent.
         /// </summary>
         public static int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam)
@@ -91,6 +94,8 @@ namespace VisualHint.SmartPropertyGrid
                 case EM_GETMARGINS:
                     return control is TextBoxBase ? (TextBoxMargin | (TextBoxMargin << 16)) : 0;
                 case WM_CHAR:
+                case WM_LBUTTONDOWN:
+                case WM_LBUTTONUP:
                     Message message = Message.Create(hWnd, msg, new IntPtr(wParam), new IntPtr(lParam));
                     control.WindowTarget.OnMessage(ref message);
                     return message.Result.ToInt32();

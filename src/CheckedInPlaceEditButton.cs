@@ -128,7 +128,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
                 if (clientRect.Width > 0)
                 {
-                    int margins = Win32Calls.LoWord(Win32Calls.SendMessage(mEdit.Handle, Win32Calls.EM_GETMARGINS, 0, 0));
+                    int margins = Win32Calls.SendMessage(mEdit.Handle, Win32Calls.EM_GETMARGINS, 0, 0);
                     int textMargin = Win32Calls.LoWord(margins) + Win32Calls.HiWord(margins);
 
                     int margin = (mOwnerPropertyEnum.Property.Value.EditboxLeftMargin == -1) ? 0 : (VisualHint.SmartPropertyGrid.PropertyGrid.GlobalTextMargin - mOwnerPropertyEnum.Property.Value.EditboxLeftMargin);
@@ -511,10 +511,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     {
                         // Move focus from textbox to button
 
-                        _dontTransferFocus = false;
+                        _dontTransferFocus = true;
                         Focus();
                         Invalidate(false);
-                        _dontTransferFocus = true;
+                        _dontTransferFocus = false;
 
                         forceButtonFocusRect = true;
 

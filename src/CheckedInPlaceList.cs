@@ -108,14 +108,14 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         int index = (i + j + 1) % displayedValues.Length; // Restart at the first if necessary.
                         string value = displayedValues[index];
                         // Case-insensitive match on the first character; an empty display value
-                        // would make Substring throw.
-                        if (string.Compare(value.Substring(0, 1), strChar, true, CultureInfo.InvariantCulture) == 0)
+                        // never matches.
+                        if (string.Compare(value, 0, strChar, 0, 1, true, CultureInfo.InvariantCulture) == 0)
                         {
                             if (intList != null && intList[index] == 0)
                             {
-                                // A disabled match ends the search instead of trying the next
-                                // match.
-                                break;
+                                // A disabled match is skipped and the search goes on with the next
+                                // value.
+                                continue;
                             }
                             else
                             {

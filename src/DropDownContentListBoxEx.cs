@@ -59,7 +59,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 		//------------------------------------------------------------------------------ 
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
-			if (enableStates != null)
+			if (enableStates != null && SelectedIndex != -1)
 			{
 				int currentindex = SelectedIndex;
 
@@ -195,7 +195,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 		/// <summary>Gets the selected value</summary>
 		public object GetValue()
 		{
-			if (enableStates != null && enableStates[SelectedIndex] == 0) // forbidden to select element
+			if (enableStates != null && SelectedIndex != -1 && enableStates[SelectedIndex] == 0) // forbidden to select element
 			{
 				return null;
 			}

@@ -135,39 +135,44 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     ClearPropertyMap();
                     grid.SuspendLayout();
                     grid.BeginUpdate();
-                    // Rows are appended under categories, so the grid is switched to Categorized
-                    // while building and the user's display mode is restored afterwards.
-                    PropertyGrid.DisplayModes displayMode = grid.DisplayMode;
-                    if (displayMode != PropertyGrid.DisplayModes.Categorized)
+                    try
                     {
-                        grid.DisplayMode = PropertyGrid.DisplayModes.Categorized;
-                    }
-                    grid.Clear();
-                    // Ids restart at 0 because grid.Clear removed every row that used the previous
-                    // ids.
-                    id = 0;
-                    foreach (IPropertyNode rootNode in rootNodes)
-                    {
-                        PropertyEnumerator root = AddRootCategory(rootNode);
-                        PopulateNode(rootNode, root);
-                    }
+                        // Rows are appended under categories, so the grid is switched to Categorized
+                        // while building and the user's display mode is restored afterwards.
+                        PropertyGrid.DisplayModes displayMode = grid.DisplayMode;
+                        if (displayMode != PropertyGrid.DisplayModes.Categorized)
+                        {
+                            grid.DisplayMode = PropertyGrid.DisplayModes.Categorized;
+                        }
+                        grid.Clear();
+                        // Ids restart at 0 because grid.Clear removed every row that used the previous
+                        // ids.
+                        id = 0;
+                        foreach (IPropertyNode rootNode in rootNodes)
+                        {
+                            PropertyEnumerator root = AddRootCategory(rootNode);
+                            PopulateNode(rootNode, root);
+                        }
 
-                    // Restore the display mode the user had before Populate.
-                    if (grid.DisplayMode != displayMode)
-                    {
-                        grid.DisplayMode = displayMode;
-                        // After the display mode is restored, focus moves to the navigator
-                        // control.
-                        configurator.ConfiguratorUserControl.PropertyNavigatorCtrl.Focus();
-                    }
+                        // Restore the display mode the user had before Populate.
+                        if (grid.DisplayMode != displayMode)
+                        {
+                            grid.DisplayMode = displayMode;
+                            // After the display mode is restored, focus moves to the navigator
+                            // control.
+                            configurator.ConfiguratorUserControl.PropertyNavigatorCtrl.Focus();
+                        }
 
-                    grid.AdjustLabelColumn();
-                    grid.EnsureVisible(grid.FirstDisplayedProperty);
-                    // EndUpdate and ResumeLayout pair with BeginUpdate and SuspendLayout above. An
-                    // exception in between leaves the grid suspended, because only
-                    // populateInProgress is reset in the finally block.
-                    grid.EndUpdate();
-                    grid.ResumeLayout();
+                        grid.AdjustLabelColumn();
+                        grid.EnsureVisible(grid.FirstDisplayedProperty);
+                    }
+                    finally
+                    {
+                        // EndUpdate and ResumeLayout pair with BeginUpdate and SuspendLayout
+                        // above, also when building throws.
+                        grid.EndUpdate();
+                        grid.ResumeLayout();
+                    }
                     grid.Refresh();
                 }
             }
@@ -879,7 +884,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             switch (modifyType)
             {
                 case ModificationType.Requested:
-                    if (!currentFont.Bold)
+                    if (!currentFont.Bold || currentFont.Italic)
                     {
                         newFont = new Font(currentFont, FontStyle.Bold);
                     }

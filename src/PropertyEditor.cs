@@ -166,7 +166,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 {
                     focus = true;
                 }
-                else if (!Bounds.Contains(PointToClient(Cursor.Position)) && MouseButtons != MouseButtons.None)
+                else if (!ClientRectangle.Contains(PointToClient(Cursor.Position)) && MouseButtons != MouseButtons.None)
                 {
                     lostFocus = true;
                 }
@@ -304,6 +304,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                             Font boldFont = new Font(font, FontStyle.Bold);
                             // The property name is measured in bold.
                             Size textSize = VisualHint.SmartPropertyGrid.Win32Calls.GetTextExtent(graphics, enumerator.Property.DisplayName, boldFont);
+                            boldFont.Dispose();
                             commentsRect.Height -= textSize.Height + 3;
                             int hTest = textSize.Height + 3;
                             // DT_CALCRECT only measures without drawing. It sets
@@ -351,12 +352,14 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         #region IHelpProviderInternal Members
 
         /// <summary>
-        /// Returns -1 when the selected property's Tag is not an IPropertyValue.
+        /// Returns -1 when no property is selected or the selected property's Tag is not an
+        /// IPropertyValue.
         /// </summary>
         public int GetHelpIndex()
         {
             int idx = -1;
-            IPropertyValue value = SelectedPropertyEnumerator.Property.Tag as IPropertyValue;
+            PropertyEnumerator selected = SelectedPropertyEnumerator;
+            IPropertyValue value = selected != null && selected.Property != null ? selected.Property.Tag as IPropertyValue : null;
             if (value != null)
             {
                 idx = value.HelpId;

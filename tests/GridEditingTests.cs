@@ -31,6 +31,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             PropertyControl = new PropertyListboxCtrl(new[] { "A", "B", "C" }, new byte[] { 1, 0, 1 })
         };
         private readonly ItemValue active = new ItemValue("Active", true) { PropertyControl = new PropertyCheckboxCtrl(new[] { "Yes", "No" }) };
+        private readonly ItemValue script = new ItemValue("Script", "run.cmd") { PropertyControl = new PropertyButtonCtrl(true, "...") };
         private readonly ItemValue retries = new ItemValue("Retries", 4)
         {
             PropertyControl = new PropertyUpDownCtrl(),
@@ -48,6 +49,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             options.PropertyItems.Add(channel);
             options.PropertyItems.Add(active);
             options.PropertyItems.Add(retries);
+            options.PropertyItems.Add(script);
             general.PropertyItems.Add(options);
 
             PropertyConfiguratorUserControl userControl = configurator.ConfiguratorUserControl;
@@ -81,7 +83,38 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                     + (row.Property.Enabled ? "" : " (disabled)"));
             }
 
-            Assert.Equal(new[] { "General=", "Name=abc", "Locked=l (disabled)", "Count=5", "Options=", "Channel=A", "Active=Yes", "Retries=4" }, rows);
+            Assert.Equal(new[] { "General=", "Name=abc", "Locked=l (disabled)", "Count=5", "Options=", "Channel=A", "Active=Yes", "Retries=4", "Script=run.cmd" }, rows);
+        }
+
+        [Fact]
+        public void Populate_ThatThrowsOnARow_LeavesTheGridLayingOutTheNextContent()
+        {
+            PropertyNode broken = new PropertyNode("Broken");
+            broken.PropertyItems.Add(new ItemValue("Level", 0.5)
+            {
+                PropertyControl = new PropertyTrackBarCtrl(),
+                Range = new PropertyValueRange<double>(0, 1, 0.1)
+            });
+            Assert.Throws<FormatException>(() => configurator.ParameterManager.Populate(new List<IPropertyNode> { broken }));
+
+            PropertyNode node = new PropertyNode("General");
+            node.PropertyItems.Add(name);
+            configurator.ParameterManager.Populate(new List<IPropertyNode> { node });
+            int width = Grid.InternalGrid.Width;
+            form.Width += 100;
+            Application.DoEvents();
+
+            Assert.True(Grid.InternalGrid.Width > width);
+        }
+
+        [Fact]
+        public void HelpIndex_IsTheSelectedValuesHelpId_AndMinusOneWithoutASelectedRow()
+        {
+            Assert.Equal(-1, Grid.GetHelpIndex());
+
+            count.HelpId = 12;
+            Edit("Count");
+            Assert.Equal(12, Grid.GetHelpIndex());
         }
 
         [Fact]
@@ -135,6 +168,29 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
         }
 
         [Fact]
+        public void ListDropDown_WithTheValueNotListed_PicksNoValue_NorADisabledEntryWithoutEnabledNeighbour()
+        {
+            ItemValue port = new ItemValue("Port", "X")
+            {
+                PropertyControl = new PropertyListboxCtrl(new[] { "A", "B", "C" }, new byte[] { 1, 0, 0 })
+            };
+            PropertyNode node = new PropertyNode("Ports");
+            node.PropertyItems.Add(port);
+            configurator.ParameterManager.Populate(new List<IPropertyNode> { node });
+            Edit("Port");
+
+            using (DropDownContentListBoxEx content = new DropDownContentListBoxEx())
+            {
+                content.InitializeContent(Grid.SelectedPropertyEnumerator, null);
+                Assert.Null(content.GetValue());
+
+                content.SelectedIndex = 1;
+                Assert.Equal(-1, content.SelectedIndex);
+                Assert.Null(content.GetValue());
+            }
+        }
+
+        [Fact]
         public void CheckboxEditor_OneClickOnAnUnselectedRow_TogglesTheBool()
         {
             Rectangle valueCell = Edit("Active").Bounds;
@@ -145,6 +201,19 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Assert.Equal(false, active.Value);
             Assert.Equal("No", Row("Active").Value.DisplayString);
             Assert.Same(active, Assert.Single(changes).Property);
+        }
+
+        [Fact]
+        public void EditButton_TabInTheText_KeepsTheFocusInTheEditor()
+        {
+            Grid.NavigationKeyMode = PropertyEditor.TabbedBrowsingMode;
+            Control editor = Edit("Script");
+            editor.Controls[0].Focus();
+
+            Key(editor.Controls[0], Keys.Tab);
+
+            Assert.True(editor.ContainsFocus);
+            Assert.False(Grid.InternalGrid.Focused);
         }
 
         [Fact]

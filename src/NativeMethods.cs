@@ -15,6 +15,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         internal const int WM_KEYDOWN = 0x0100;
 
         /// <summary>
+        /// Windows message id for a key press with Alt, and for the Alt key itself.
+        /// </summary>
+        internal const int WM_SYSKEYDOWN = 0x0104;
+
+        /// <summary>
         /// Reparents a native window under another handle; it returns the previous parent, or
         /// IntPtr.Zero on failure.
         /// </summary>

@@ -576,7 +576,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
                         foreach (ITreeNodeItem childItem in item.TreeNodeItems)
                         {
-                            CreateTree(rootNode, childItem, selectedNodeItem, refreshTree, item.Visible);
+                            CreateTree(rootNode, childItem, selectedNodeItem, refreshTree, item.Visible && parentVisible);
                         }
                     }
                 
@@ -591,6 +591,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             }
             catch (Exception)
             {
+                messageWrapper.Submit(new UnexpectedConfigurationError());
             }
         }
 
@@ -617,12 +618,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
             foreach (ITreeNodeItem childItem in item.TreeNodeItems)
             {
-                // Children are visited even when newNode is null, that is for a hidden item. They
-                // keep their event subscription and hidden tracking, but they get no node of their
-                // own, because item.Visible is false for the whole subtree. Their add then calls
-                // Add on a null rootNode, and the catch in BuildTree swallows the resulting
-                // exception.
-                CreateTree(newNode, childItem, selectedNodeItem, resetModified, item.Visible);
+                // Children are visited even when newNode is null, that is for a hidden item or one
+                // below a hidden item. They keep their event subscription and hidden tracking, but
+                // they get no node of their own, because the whole subtree counts as hidden.
+                CreateTree(newNode, childItem, selectedNodeItem, resetModified, item.Visible && parentVisible);
             }
 
             if (resetModified)
@@ -661,9 +660,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 // becomes visible can still trigger a rebuild.
                 item.TreeNodeItemChanged += ItemTreeNodeItemChanged;
 
-                if (!item.Visible)
+                if (newNode == null)
                 {
-                    // Hidden items are not added to the tree at the moment, but they might become visible afterwards.
+                    // Hidden items, and items below a hidden item, are not added to the tree at the moment, but they might become visible afterwards.
                     // To avoid a memory leak, we must remember these items
                     // so that we can unregister from TreeNodeItemChanged during CleanupNavigatorTree.
                     hiddenTreeNodeItems.Add(item);
@@ -870,7 +869,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             }
             catch (Exception)
             {
-                configuratorContext.MessageWrapper.Submit(new FailInitializeAdapterPlugin(this.DataSourceAdapter.GetType().FullName));
+                // Without an adapter the plug-in lookup itself failed, and there is no type to name.
+                configuratorContext.MessageWrapper.Submit(new FailInitializeAdapterPlugin(this.DataSourceAdapter == null ? null : this.DataSourceAdapter.GetType().FullName));
             }
             return bSuccess;
         }
@@ -1421,11 +1421,13 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             /// </summary>
             public void Refresh()
             {
-                // Refresh already clears the dirty state on the UI thread. When it was re-posted,
-                // the second call clears the state at once from the calling thread, before the
-                // rebuild.
+                // Refresh already clears the dirty state on the UI thread. When it was re-posted
+                // from another thread, the posted call clears it after the rebuild.
                 configurator.Refresh();
-                configurator.SetConfigurationDirty(false);
+                if (!configurator.navigator.InvokeRequired)
+                {
+                    configurator.SetConfigurationDirty(false);
+                }
             }
 
             /// <summary>

@@ -521,7 +521,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         }
 
         /// <summary>
-        /// Property will be used to show or hide the control. Default value is true.
+        /// Property will be used to show or hide the control. Default value is false: the owning
+        /// dialog shows the control once its content is loaded.
         /// </summary>
         public bool ControlVisible
         {
@@ -547,7 +548,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <returns>true if the message was processed by the control; otherwise, false.</returns>
         protected override bool ProcessKeyPreview(ref System.Windows.Forms.Message msg)
         {
-            if (msg.Msg == NativeMethods.WM_KEYDOWN)
+            if (msg.Msg == NativeMethods.WM_KEYDOWN || msg.Msg == NativeMethods.WM_SYSKEYDOWN)
             {
                 // The key code and current modifiers are combined so that KeyCode reflects the
                 // pressed key as Keys sees it.
@@ -555,7 +556,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 switch (evt.KeyCode)
                 {
                     // added code to enable and move the active control to menu strip, visual studio behavior
-                    case Keys.Alt:
+                    case Keys.Menu:
                         {
                             // Alt is passed on as a dialog key and consumed, so it activates the
                             // menu strip instead of reaching the grid or tree.

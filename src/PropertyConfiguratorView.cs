@@ -807,8 +807,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 {
                     object value = null;
 
-                    // String properties skip conversion and are validated on the raw text.
-                    if (propValue.Value.GetType() != typeof(string))
+                    // String properties skip conversion and are validated on the raw text; a value
+                    // that is null goes through the converter chosen for the property.
+                    if (!(propValue.Value is string))
                     {
 
                         ITypeDescriptorContext context = selectedPropValue.GetTypeDescriptorContext(OwnerPropertyEnumerator);

@@ -260,11 +260,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         }
                     }
                 }
-                else if (MouseButtons.Left == e.Button)
-                {
-                    // context menu should never stays when clicking that the user is interested to change something.
-                    this.contextMenuNode = this.SelectedNode;
-                }
+            }
+            else if (MouseButtons.Left == e.Button)
+            {
+                // context menu should never stays when clicking that the user is interested to change something.
+                this.contextMenuNode = this.SelectedNode;
             }
 
             base.OnMouseUp(e);

@@ -134,6 +134,18 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
         }
 
         [Fact]
+        public void TextEditor_OnAValueThatBecameNull_TakesTheTypedText()
+        {
+            count.Value = null;
+            count.FirePropertyItemChanged(PropertyItemChangeStates.Value);
+
+            Assert.True(TypeInto(Edit("Count"), "7"));
+
+            Assert.Equal(7, count.Value);
+            Assert.Same(count, Assert.Single(changes).Property);
+        }
+
+        [Fact]
         public void ListEditor_DownArrow_SkipsTheDisabledEntry()
         {
             Control editor = Edit("Channel");

@@ -7,13 +7,15 @@ using torneTec.ConfigurationDesk.PropertyConfiguration.Controls;
 namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
 {
     /// <summary>
-    /// The host's adapter in JobTests: a virtual root over "Motor" (with a hidden child and a
-    /// context menu) and "Sensor", and a record of what the configurator asked of it.
+    /// The host's adapter in JobTests: a virtual root over "Motor" (with a hidden child, below
+    /// which are visible ones, a visible child and a context menu) and "Sensor", and a record
+    /// of what the configurator asked of it.
     /// </summary>
     public class JobAdapter : IDataSourceAdapter
     {
         public readonly TreeNodeItem Motor = new TreeNodeItem("Motor") { HelpId = 100 };
         public readonly TreeNodeItem Hidden = new TreeNodeItem("Hidden") { Visible = false };
+        public readonly TreeNodeItem Probe = new TreeNodeItem("Probe");
         public readonly TreeNodeItem Sensor = new TreeNodeItem("Sensor") { HelpId = 200 };
         public readonly PropertyValue Speed = new PropertyValue("Speed", 5)
         {
@@ -36,6 +38,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Add(root, Motor);
             Add(root, Sensor);
             Add(Motor, Hidden);
+            Add(Hidden, Probe);
+            Add(Probe, new TreeNodeItem("Tip"));
+            Add(Motor, new TreeNodeItem("Gauge"));
             Motor.ContextMenuItems = new List<string> { "Reset", "Copy" };
             Motor.PropertyNodes.Add(Node("General", Mode));
             Sensor.PropertyNodes.Add(Node("Setup", Speed, Rate));

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -38,7 +39,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
                 Assert.Equal("Title", form.Text);
                 TreeView tree = Find<TreeView>(form);
                 Assert.Equal(new[] { "Motor", "Sensor" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
-                Assert.Empty(tree.Nodes[0].Nodes);
+                Assert.Equal("Gauge", tree.Nodes[0].Nodes.Cast<TreeNode>().Single().Text);
                 Assert.Same(adapter.Sensor, tree.SelectedNode.Tag);
                 Assert.Equal(new[] { "Setup", "Speed", "Rate" }, Rows(form).Select(r => r.DisplayName));
                 Property speed = Row(form, "Speed");
@@ -51,6 +52,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
             Assert.NotNull(adapter.Callback);
             Assert.Same(data, adapter.BuiltFrom);
             Assert.Same(selected, adapter.BuiltSelected);
+            // The closed dialog no longer listens to any item, the ones without a node included.
+            FieldInfo changed = typeof(TreeNodeItem).GetField("TreeNodeItemChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.All(new[] { adapter.Motor, adapter.Hidden, adapter.Probe, adapter.Sensor }, item => Assert.Null(changed.GetValue(item)));
         }
 
         [Fact]
@@ -209,7 +213,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
 
                 adapter.Hidden.Visible = true;
                 adapter.Hidden.FireTreeNodeItemChanged(TreeNodeItemChangeState.Visible);
-                Assert.Equal("Hidden", tree.Nodes[0].Nodes.Cast<TreeNode>().Single().Text);
+                Assert.Equal(new[] { "Hidden", "Gauge" }, tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
 
                 adapter.Speed.Value = 9;
                 adapter.Speed.Modified = ModificationType.Dependend;

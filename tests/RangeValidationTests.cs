@@ -49,13 +49,23 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Tests
         }
     
         [Fact]
-        public void RangeValidator_RejectsValuesBelowOrAboveTheRange()
+        public void RangeValidator_RejectsValuesBelowOrAboveTheRange_AndWhenModifyingSetsTheLimit()
         {
-            var validator = new PropertyValueRangeValidator(null, new PropertyValueRange<int>(0, 10, 1));
+            using (var grid = new PropertyGrid())
+            {
+                PropertyEnumerator row = Row(grid, typeof(int), 5);
+                var validator = new PropertyValueRangeValidator(row, new PropertyValueRange<int>(0, 10, 1));
 
-            Assert.True(validator.Check(10, false));
-            Assert.False(validator.Check(-1, false));
-            Assert.False(validator.Check(11, false));
+                Assert.True(validator.Check(10, false));
+                Assert.False(validator.Check(-1, false));
+                Assert.False(validator.Check(11, false));
+                Assert.Equal(5, row.Property.Value.GetValue());
+
+                Assert.False(validator.Check(-1, true));
+                Assert.Equal(0, row.Property.Value.GetValue());
+                Assert.False(validator.Check(11, true));
+                Assert.Equal(10, row.Property.Value.GetValue());
+            }
         }
 
         [Fact]

@@ -48,13 +48,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
         /// <param name="removeWhiteSpaces">If set to <c>true</c> all whitespaces will be removed.</param>
         public GenericTypeConverter(NumberStyles styles, bool removeWhiteSpaces)
         {
-            // The "&" suffix names the by-ref type of T, matching the out parameter of
+            // The by-ref type of T matches the out parameter of
             // TryParse(string, NumberStyles, IFormatProvider, out T).
-            string type = typeof(T).FullName + "&";
             // Stays null when T has no such public static TryParse overload; ConvertFrom then
             // returns null for every input.
             parseMethod = typeof(T).GetMethod("TryParse", BindingFlags.Public | BindingFlags.Static, null, CallingConventions.Standard, 
-                new[] { typeof(string), typeof(NumberStyles), typeof(IFormatProvider), Type.GetType(type) }, null);
+                new[] { typeof(string), typeof(NumberStyles), typeof(IFormatProvider), typeof(T).MakeByRefType() }, null);
 
             // The hex specifier flag is taken out of the stored styles and kept as a separate
             // switch, so prefixed hex text is turned into decimal before TryParse sees it.

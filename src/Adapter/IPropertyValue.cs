@@ -4,7 +4,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 {
     /// <summary>
     /// Validates a value against an IPropertyValueRange. Range.Check returning 0 accepts the value;
-    /// -1 and 1 both reject it.
+    /// -1 and 1 both reject it, and with modify the property is set to the limit it passed.
     /// </summary>
     class PropertyValueRangeValidator : VisualHint.SmartPropertyGrid.PropertyValidatorBase
     {
@@ -24,7 +24,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
             {
                 if (modify)
                 {
-                    Enumerator.Property.Value.SetValue(value);
+                    Enumerator.Property.Value.SetValue(range.Min);
                 }
                 bCheck = false;
             }
@@ -32,7 +32,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
             {
                 if (modify)
                 {
-                    Enumerator.Property.Value.SetValue(value);
+                    Enumerator.Property.Value.SetValue(range.Max);
                 }
                 bCheck = false;
             }

@@ -117,7 +117,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                 {
                     // This exception will be catched within the catch block
                     throw new FormatException(string.Format("{0} is not a valid {1}; Property: {2}", value,
-                        this.propertyItem.Value.GetType().Name,
+                        this.propertyItem.Value?.GetType().Name,
                         this.propertyItem.Name));
                 }
                 return returnValue;
@@ -127,9 +127,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
             // further up.
             catch (FormatException)
             {
-                // The expected type name comes from the current value, so a property whose Value
-                // is null throws a NullReferenceException here instead of reporting the message.
-                String valueType = this.propertyItem.Value.GetType().Name;
+                // The expected type name comes from the current value; a property whose Value is
+                // null reports no type name.
+                String valueType = this.propertyItem.Value?.GetType().Name;
                 this.configuratorContext.MessageWrapper.Submit(
                     new InvalidParameterType(this.propertyItem.DisplayName,
                                              value,
@@ -146,7 +146,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
             {
                 // Unsupported conversions are reported with the same message type as invalid
                 // formats, so the user cannot tell the two cases apart from the message alone.
-                String valueType = this.propertyItem.Value.GetType().Name;
+                String valueType = this.propertyItem.Value?.GetType().Name;
                 this.configuratorContext.MessageWrapper.Submit(
                     new InvalidParameterType(this.propertyItem.DisplayName,
                                              value,
@@ -202,7 +202,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                 // the value will be converted with the member TypeConverter.
                 catch (FormatException)
                 {
-                    String valueType = this.propertyItem.Value.GetType().Name;
+                    String valueType = this.propertyItem.Value?.GetType().Name;
                     this.configuratorContext.MessageWrapper.Submit(
                         new InvalidParameterType(this.propertyItem.DisplayName,
                                                  value,
@@ -212,11 +212,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                     // hit the same FormatException again.
                     this.propertyItem.DisplayValueFormat.Format = null;
                     this.propertyItem.DisplayValueFormat.FormatProvider = null;
-                    // The fallback converts the property's stored value, not the value passed in,
-                    // so the shown text reflects the current property value.
+                    // The fallback converts the value passed in with the plain converter.
                     returnValue = this.converter.ConvertTo(context,
                                                             culture,
-                                                            this.propertyItem.Value,
+                                                            value,
                                                             destinationType);
                 }
                 // If the conversion fails due to an unsupported casting from the 
@@ -224,7 +223,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                 // and the value will be converted with the member TypeConverter.
                 catch (NotSupportedException)
                 {
-                    String valueType = this.propertyItem.Value.GetType().Name;
+                    String valueType = this.propertyItem.Value?.GetType().Name;
                     this.configuratorContext.MessageWrapper.Submit(
                         new InvalidParameterType(this.propertyItem.DisplayName,
                                                  value,
@@ -233,7 +232,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                     // again on the next repaint.
                     returnValue = this.converter.ConvertTo(context,
                                                             culture,
-                                                            this.propertyItem.Value,
+                                                            value,
                                                             destinationType);
                 }
             }

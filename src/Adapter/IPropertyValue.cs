@@ -1,92 +1,40 @@
 using System;
-using System.ComponentModel;
+
 namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 {
+    using System.ComponentModel;
+    using torneTec.ConfigurationDesk.PropertyConfiguration.Controls;
+
     /// <summary>
-    /// Validates a value against an IPropertyValueRange. Range.Check returning 0 accepts the value;
-    /// -1 and 1 both reject it, and with modify the property is set to the limit it passed.
+    /// this interface is used by the torneTec.ConfigurationDesk.PropertyConfiguration.Adapter customer 
+    /// to create properties.
     /// </summary>
-    class PropertyValueRangeValidator : VisualHint.SmartPropertyGrid.PropertyValidatorBase
+    public interface IPropertyValue : IPropertyItem, IDataItem
     {
-        private IPropertyValueRange range;
-
-        public PropertyValueRangeValidator(VisualHint.SmartPropertyGrid.PropertyEnumerator propEnum, IPropertyValueRange range)
-            : base(propEnum)
-        {
-            this.range = range;
-        }
-
-        public override bool Check(object value, bool modify)
-        {
-            bool bCheck = true;
-            int value2 = range.Check(value);
-            if (value2 == -1)
-            {
-                if (modify)
-                {
-                    Enumerator.Property.Value.SetValue(range.Min);
-                }
-                bCheck = false;
-            }
-            else if (value2 == 1)
-            {
-                if (modify)
-                {
-                    Enumerator.Property.Value.SetValue(range.Max);
-                }
-                bCheck = false;
-            }
-            return bCheck;
-        }
-        protected IPropertyValueRange Range
-        {
-            get { return range; }
-        }
-    }
-
-    class PropertyValueGroupedRangeValidator : PropertyValueRangeValidator
-    {
-        #region ctro
-
-        public PropertyValueGroupedRangeValidator(VisualHint.SmartPropertyGrid.PropertyEnumerator propEnum, IPropertyValueRange range)
-            : base(propEnum, range)
-        {
-        }
-
-        #endregion
-
-        #region helper methods
+        /// <summary>
+        /// gets the Window-Control
+        /// </summary>
+        IPropertyCtrl PropertyControl { get; set; }
 
         /// <summary>
-        /// Converts the value to the type of Range.Max before checking. For example, a string "12"
-        /// checked against an int range goes through the property's TypeConverter and culture. A
-        /// failed conversion rejects the value, and this override never writes to the property.
+        /// gets/sets the unit of this property
         /// </summary>
-        public override bool Check(object value, bool modify)
-        {
-            VisualHint.SmartPropertyGrid.Property prop = Enumerator.Property;
-            Type valueType = value.GetType();
-            object valueCandidate = value;
+        string Unit { get; set; }
 
-            if (valueType != Range.Max.GetType())
-            {
-                try
-                {
-                    valueCandidate = prop.Value.TypeConverter.ConvertFrom(
-                        prop.Value.GetTypeDescriptorContext(Enumerator),
-                        prop.Value.CultureInfo, value);
-                }
-                catch
-                {
-                    return false;
-                }
+        /// <summary>
+        /// Descriptor for the value's type, used in place of plain reflection when describing and
+        /// converting the value.
+        /// </summary>
+        ICustomTypeDescriptor CustomTypeDescriptor { get; set; }
 
-            }
+        /// <summary>
+        /// defines range properties
+        /// </summary>
+        IPropertyValueRange Range { get; set; }
 
-            // Only an in-range result of 0 is accepted.
-            return (Range.Check(valueCandidate) == 0);
-        }
-
-        #endregion
+        /// <summary>
+        /// read-only switch
+        /// </summary>
+        bool ReadOnly { get; set; }       
     }
 }

@@ -95,7 +95,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
         /// <summary>
         /// Fits the box to the text area and centres it vertically on the font's text height. For
-        /// example, bounds 18 high with tmHeight 14 give num 4, so Y moves down by 2 and the height
+        /// example, bounds 18 high with tmHeight 14 give space 4, so Y moves down by 2 and the height
         /// becomes 14.
         /// </summary>
         public override void MoveControl(Rectangle valueRect, PropertyEnumerator propEnum, bool forceMove)
@@ -115,9 +115,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             Win32Calls.TEXTMETRIC lpTextMetric=new Win32Calls.TEXTMETRIC();
             Win32Calls.GetTextMetrics(graphics, this.mInPlaceCtrl.Font, ref lpTextMetric);
             graphics.Dispose();
-            int num = bounds.Height - lpTextMetric.tmHeight;
-            bounds.Y += num / 2;
-            bounds.Height -= num;
+            int space = bounds.Height - lpTextMetric.tmHeight;
+            bounds.Y += space / 2;
+            bounds.Height -= space;
             // Bounds are assigned only when they differ, so repeated calls do not re-lay out an
             // unchanged box.
             if (this.mInPlaceCtrl.Bounds != bounds)

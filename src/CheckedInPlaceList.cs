@@ -47,9 +47,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 		[SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.UnmanagedCode)]
 	    protected override bool ProcessKeyPreview(ref Message m)
 	    {
-		    // 0x100 is the Windows key-down message; arrow keys are handled here so the grid does
-		    // not move the selection to another row.
-		    if (m.Msg == 0x100)
+		    // Arrow keys are handled here so the grid does not move the selection to another row.
+		    if (m.Msg == NativeMethods.WM_KEYDOWN)
 		    {
 			    // WParam is widened to long before narrowing to int so the conversion works on
 			    // both 32- and 64-bit processes.
@@ -70,14 +69,14 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             int delta = e.Delta / 120;
             if (delta > 0)
             {
-                for (int k = 0; k < delta; k++)
+                for (int i = 0; i < delta; i++)
                 {
                     this.ProcessArrowKeyEx(Keys.Up);
                 }
             }
             else
             {
-                for (int l = 0; l < -delta; l++)
+                for (int i = 0; i < -delta; i++)
                 {
                     this.ProcessArrowKeyEx(Keys.Down);
                 }
@@ -92,9 +91,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // current value and wrapping round.
             string[] displayedValues = OwnerPropertyEnumerator.Property.Value.GetDisplayedValues();
 
-            char[] array = new char[] { e.KeyChar };
-            string strChar = new string(array);
-            IList<byte> intList = EnableStates;
+            string strChar = new string(new char[] { e.KeyChar });
+            IList<byte> enableStates = EnableStates;
 
             // Get the current index
             for (int i = 0; i < displayedValues.Length; i++)
@@ -111,7 +109,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         // never matches.
                         if (string.Compare(value, 0, strChar, 0, 1, true, CultureInfo.InvariantCulture) == 0)
                         {
-                            if (intList != null && intList[index] == 0)
+                            if (enableStates != null && enableStates[index] == 0)
                             {
                                 // A disabled match is skipped and the search goes on with the next
                                 // value.
@@ -220,8 +218,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 return;
             }
             // Down moves forward, anything else backward, so callers must pass only Up or Down.
-            bool flag = key == Keys.Down;
-            SetNextValue(flag);
+            SetNextValue(key == Keys.Down);
         }
 
         /// <summary>
@@ -279,7 +276,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             {
                 Adapter.IPropertyValue propValue 
                     = OwnerPropertyEnumerator.Property.Tag as Adapter.IPropertyValue;
-                IList<byte> intValueList = null;
+                IList<byte> enableStates = null;
                 if (propValue != null)
                 {
                     if (propValue.PropertyControl != null)
@@ -288,11 +285,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                             = propValue.PropertyControl as Controls.PropertyListboxCtrl;
                         if (listbox != null)
                         {
-                            intValueList = listbox.EnablesStates;
+                            enableStates = listbox.EnablesStates;
                         }
                     }
                 }
-                return intValueList;
+                return enableStates;
             }
         }
 

@@ -137,11 +137,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 			_ownerPropertyEnumerator = propEnum;
 
 			IPropertyValue val = _ownerPropertyEnumerator.Property.Tag as IPropertyValue;
-			PropertyListboxCtrl listBoxEx = val.PropertyControl as PropertyListboxCtrl;
+			PropertyListboxCtrl listbox = val.PropertyControl as PropertyListboxCtrl;
 
-			if (listBoxEx != null)
+			if (listbox != null)
 			{
-				enableStates = listBoxEx.EnablesStates;
+				enableStates = listbox.EnablesStates;
 			}
 
 			Graphics gr = this.CreateGraphics();

@@ -11,7 +11,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
     /// </summary>
     public partial class PropertyButtonCtrl
     {
-        private IPropertyValueDialogConstructor visHandler;
+        private IPropertyValueDialogConstructor dialogHandler;
 
         /// <summary>
         /// Ctor
@@ -31,10 +31,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
         /// <param name="dialogHandler">dialog handler that shows a dialog
         /// if the user clicks the button.</param>
         public PropertyButtonCtrl(string buttonText,
-            IPropertyValueDialogConstructor dialogHandler, bool readOnlyContact)
-            : this(!readOnlyContact, buttonText)
+            IPropertyValueDialogConstructor dialogHandler, bool readOnly)
+            : this(!readOnly, buttonText)
         {
-            this.visHandler = dialogHandler;
+            this.dialogHandler = dialogHandler;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Controls
         {
             get
             {
-                return this.visHandler;
+                return this.dialogHandler;
             }
         }
     }

@@ -18,10 +18,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             this.DoubleBuffered = true;
             // Padding is a struct, so this is a copy: the button's own Padding stays unchanged,
             // and only Margin receives the widened values.
-            System.Windows.Forms.Padding test = Padding;
-            test.Left += 5;
-            test.Right += 5;
-            Margin = test;
+            System.Windows.Forms.Padding margin = Padding;
+            margin.Left += PropertyConfiguratorConstants.BUTTON_PADDING_LEFT;
+            margin.Right += PropertyConfiguratorConstants.BUTTON_PADDING_RIGHT;
+            Margin = margin;
             // These styles paint the button in one buffered pass, which avoids flicker.
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
             UpdateStyles();

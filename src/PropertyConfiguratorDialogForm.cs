@@ -37,7 +37,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // Layout is suspended while size limits, border style and paint styles change, so the
             // form lays out once at ResumeLayout.
             this.SuspendLayout();
-            MinimumSize = new Size(330, 200);
+            MinimumSize = new Size(PropertyConfiguratorConstants.DIALOG_MINIMUM_WIDTH, PropertyConfiguratorConstants.DIALOG_MINIMUM_HEIGHT);
             MaximumSize = SystemInformation.MaxWindowTrackSize;
             KeyPreview = true;
             FormBorderStyle = FormBorderStyle.SizableToolWindow;
@@ -65,14 +65,14 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             // Only a visible form laying out because of a Bounds change restores focus; other
             // layout passes leave the active control alone.
-            bool ctrl_layout = ((levent.AffectedProperty == "Bounds") && this.Visible);
+            bool restoreActiveControl = ((levent.AffectedProperty == "Bounds") && this.Visible);
             Control active = null;
-            if (ctrl_layout)
+            if (restoreActiveControl)
             {
                 active = this.ActiveControl;
             }
             base.OnLayout(levent);
-            if (ctrl_layout)
+            if (restoreActiveControl)
             {
                 // Layout during a resize can move focus away, so the control that was active
                 // before base.OnLayout is put back.
@@ -91,7 +91,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             set { gripper.Hidden = value; }
         }
 
-        internal PropertyConfiguratorUserControl PropuserControl
+        internal PropertyConfiguratorUserControl ConfiguratorUserControl
         {
             set { userControl = value; }
         }

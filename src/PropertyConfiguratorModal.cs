@@ -126,7 +126,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // be disposed first.
             ConfiguratorUserControl.Parent = configuratorDialogForm;
             
-            configuratorDialogForm.PropuserControl = ConfiguratorUserControl;
+            configuratorDialogForm.ConfiguratorUserControl = ConfiguratorUserControl;
 
             // On the first opening dialogSize and dialogLocation may still be default (empty)
             // values if the config file gave no usable size; the form then keeps its own size

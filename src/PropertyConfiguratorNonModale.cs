@@ -74,7 +74,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             this.ConfiguratorUserControl.TabStop = true;
             this.ConfiguratorUserControl.TabIndex = 0;
             this.ConfiguratorUserControl.Parent = this.configuratorDialogForm;
-            this.configuratorDialogForm.PropuserControl = this.ConfiguratorUserControl;
+            this.configuratorDialogForm.ConfiguratorUserControl = this.ConfiguratorUserControl;
             this.ConfiguratorUserControl.Dock = DockStyle.Fill;
             this.ConfiguratorUserControl.DialogButtonsMode = PropertyConfiguratorDialogButtons.HideAllButtons;
             this.ConfiguratorUserControl.ShowToolbar = false;

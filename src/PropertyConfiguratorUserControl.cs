@@ -133,7 +133,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // The panel height is 2.2 times the preferred OK button height, falling back to 40
             // pixels; for a 23 pixel button that gives 50, with 12 pixels of top and bottom
             // padding.
-            int height = (dummyOkButton.PreferredSize.Height > 0) ? (int)(dummyOkButton.PreferredSize.Height * 2.2) : 40;
+            int height = (dummyOkButton.PreferredSize.Height > 0) ? (int)(dummyOkButton.PreferredSize.Height * PropertyConfiguratorConstants.BUTTONPANEL_HEIGHT_FACTOR) : PropertyConfiguratorConstants.BUTTONPANEL_FIXED_HEIGHT;
             this.configuratorButtonPanel.Size = new System.Drawing.Size(this.configuratorButtonPanel.Size.Width, height);
             this.configuratorButtonPanel.Padding = new Padding(0, height / 4, 0, height / 4);
             // The help button may not exist, so the click handler is attached only when it does.
@@ -156,16 +156,16 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             this.propertyEditor.Parent = this.configuratorSplitter.Panel2;
             this.propertyEditor.Dock = DockStyle.Fill;
             this.propertyEditor.BorderStyle = BorderStyle.None;
-            this.propertyEditor.CommentsHeight = 60;
+            this.propertyEditor.CommentsHeight = PropertyConfiguratorConstants.EDITOR_DEFAULT_COMMENTS_HEIGHT;
             // The Smart PropertyGrid settings below fix the editor's look; changing the font unit
             // or margins changes the row height used by the grid.
             this.propertyEditor.DisplayMode = VisualHint.SmartPropertyGrid.PropertyGrid.DisplayModes.Advanced;
             this.propertyEditor.EllipsisMode = VisualHint.SmartPropertyGrid.PropertyGrid.EllipsisModes.Multiline;
             this.propertyEditor.Font = new System.Drawing.Font("Tahoma", 11F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
-            this.propertyEditor.LabelColumnWidth = 100;
-            this.propertyEditor.LeftColumnWidth = 16;
+            this.propertyEditor.LabelColumnWidth = PropertyConfiguratorConstants.EDITOR_DEFAULT_LABELCOLUMN_WIDTH;
+            this.propertyEditor.LeftColumnWidth = PropertyConfiguratorConstants.EDITOR_DEFAULT_LEFTCOLUMN_WIDTH;
             this.propertyEditor.MultiSelectMode = VisualHint.SmartPropertyGrid.PropertyGrid.MultiSelectModes.None;
-            this.propertyEditor.PropertyVerticalMargin = 4;
+            this.propertyEditor.PropertyVerticalMargin = PropertyConfiguratorConstants.EDITOR_VERTICAL_MARGIN_WIDTH;
             this.propertyEditor.Text = "Editor";
             this.propertyEditor.ToolTipMode = VisualHint.SmartPropertyGrid.PropertyGrid.ToolTipModes.Multiline;
             this.propertyEditor.NavigationKeyMode = PropertyConfiguratorSettings.editorTabbedBrowsing ? PropertyEditor.TabbedBrowsingMode : PropertyEditor.DefaultBrowsingMode;

@@ -50,9 +50,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // ShowAlways lets the tip appear even when the form is not active. Delays of 1 ms make
             // it appear almost at once, and it hides after 5000 ms, that is 5 seconds.
             toolTip.ShowAlways = true;
-            toolTip.ReshowDelay = 1;
-            toolTip.InitialDelay = 1;
-            toolTip.AutoPopDelay = 5000;
+            toolTip.ReshowDelay = PropertyConfiguratorConstants.COMMENTS_TOOLTIP_RESHOWDELAY;
+            toolTip.InitialDelay = PropertyConfiguratorConstants.COMMENTS_TOOLTIP_INITIALDELAY;
+            toolTip.AutoPopDelay = PropertyConfiguratorConstants.COMMENTS_TOOLTIP_AUTOPOPDELAY;
 
             // Feels are registered in the constructor, before any property exists, so DefaultFeel
             // applies to every property added later.
@@ -98,8 +98,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     //decrease value
                     newValue = propValue.Range.Decrease(currentValue);
                 }
-                object displayedValue = typeConverter.ConvertTo(tcx, configuratorContext.Language, newValue, typeof(string));
-                e.Value = (string)displayedValue;
+                e.Value = (string)typeConverter.ConvertTo(tcx, configuratorContext.Language, newValue, typeof(string));
 
             }
             // The base call runs after e.Value is replaced, so the grid receives the stepped
@@ -154,8 +153,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
         protected override void OnInPlaceCtrlHidden(InPlaceCtrlVisibleEventArgs e)
         {
-            bool focus = false;
-            bool lostFocus = false;
+            bool gridLostFocus = false;
+            bool clickedOutsideGrid = false;
             // The focus and mouse state are read before the base call, so they reflect the click
             // that closed the list.
             if (e.InPlaceCtrl is PropInPlaceList)
@@ -164,19 +163,19 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 // after the base call.
                 if (!this.ContainsFocus && MouseButtons != MouseButtons.None)
                 {
-                    focus = true;
+                    gridLostFocus = true;
                 }
                 else if (!ClientRectangle.Contains(PointToClient(Cursor.Position)) && MouseButtons != MouseButtons.None)
                 {
-                    lostFocus = true;
+                    clickedOutsideGrid = true;
                 }
             }
             base.OnInPlaceCtrlHidden(e);
-            if (focus)
+            if (gridLostFocus)
             {
                 e.InPlaceCtrl.Visible = false;
             }
-            else if (lostFocus)
+            else if (clickedOutsideGrid)
             {
                 // With the pointer outside the grid and a button down, the selection moves to
                 // RightBound's visible deep enumerator.
@@ -390,17 +389,17 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
         private void RegisterCustomLookFeel()
         {
-            RegisterFeel("checked_value_edit", new CheckedFeelEdit(this, false));
-            RegisterFeel("checked_value_button_edit", new CheckedFeelEditButton(this, true));
-            RegisterFeel("checked_value_password_edit", new CheckedFeelEdit(this, true));
-            RegisterFeel("checked_value_multiline_edit", new CheckedFeelMultilineEdit(this, false));
-            RegisterFeel("checked_enable_state_list", new CheckedEnableStateFeelList(this, false));
-            RegisterFeel("checked_value_button_edit_readonly", new CheckedFeelEditButton(this, false));
+            RegisterFeel(PropertyFeelMapper.CustomFeelCheckedValueEdit, new CheckedFeelEdit(this, false));
+            RegisterFeel(PropertyFeelMapper.CustomFeelCheckedValueButtonEdit, new CheckedFeelEditButton(this, true));
+            RegisterFeel(PropertyFeelMapper.CustomFeelCheckedValuePasswordEdit, new CheckedFeelEdit(this, true));
+            RegisterFeel(PropertyFeelMapper.CustomFeelCheckedValueMultilineEdit, new CheckedFeelMultilineEdit(this, false));
+            RegisterFeel(PropertyFeelMapper.CustomFeelCheckedEnableStateList, new CheckedEnableStateFeelList(this, false));
+            RegisterFeel(PropertyFeelMapper.CustomFeelCheckedValueButtonEditReadonly, new CheckedFeelEditButton(this, false));
             
             RegisterLookAttachment(typeof(bool), typeof(PropertyCheckboxLook));
             RegisterFeelAttachment(typeof(bool), "checkbox");
             // Properties without their own feel get the checked edit box.
-            DefaultFeel = GetRegisteredFeel("checked_value_edit");
+            DefaultFeel = GetRegisteredFeel(PropertyFeelMapper.CustomFeelCheckedValueEdit);
             // Registers to use an extended list box instead of a plain ListBox
             // as drop down control
             RegisterDropDownContent(typeof(string), typeof(DropDownContentListBoxEx));
@@ -453,7 +452,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             }
 
             Property prop = propEnum.Property;
-            int nHeight = this.FirstDisplayedProperty.Property.HeightMultiplier;
+            int nFirstHeightMultiplier = this.FirstDisplayedProperty.Property.HeightMultiplier;
             int propHeight = this.BasicPropertyHeight;
             Rectangle clRect = this.ClientRectangle;
 
@@ -461,16 +460,16 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // The start is shifted up by the first row's extra height. For example,
             // HeightMultiplier 3 with a basic height of 16 starts r 32 pixels above the client
             // top.
-            r.Y -= (nHeight - 1) * propHeight;
-            r.Height += (nHeight - 1) * propHeight;
+            r.Y -= (nFirstHeightMultiplier - 1) * propHeight;
+            r.Height += (nFirstHeightMultiplier - 1) * propHeight;
 
             PropertyEnumerator enumerator = this.FirstDisplayedProperty;
 
             // A null Property marks the end of the enumeration.
             while (enumerator.Property != null)
             {
-                int nHeight2 = propHeight * enumerator.Property.HeightMultiplier;
-                r.Height = nHeight2;
+                int nRowHeight = propHeight * enumerator.Property.HeightMultiplier;
+                r.Height = nRowHeight;
 
                 // A match counts only if its top lies inside the client area.
                 if (prop == enumerator.Property && r.Top < clRect.Bottom)
@@ -483,7 +482,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     break;
                 }
 
-                r.Offset(0, nHeight2);
+                r.Offset(0, nRowHeight);
 
                 enumerator.MoveNext();
             }

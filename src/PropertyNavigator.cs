@@ -87,15 +87,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
         private void PropertyNavigator_NodeMouseHover(object sender, TreeNodeMouseHoverEventArgs e)
         {
-            Point cursorLocation;
-
-            Rectangle RectangleBounds = e.Node.Bounds;
-            cursorLocation = RectangleBounds.Location;
+            Point toolTipLocation = e.Node.Bounds.Location;
             // The tip is placed two node heights right of and 16 pixels below the node's top-left
             // corner; for a 16 pixel node that is (32, 16) from the node origin, shown for 3000
             // ms.
-            cursorLocation.Offset(e.Node.Bounds.Height *2, 16);
-            this.toolTip.Show(e.Node.ToolTipText, this, cursorLocation, 3000);
+            toolTipLocation.Offset(e.Node.Bounds.Height *2, 16);
+            this.toolTip.Show(e.Node.ToolTipText, this, toolTipLocation, PropertyConfiguratorConstants.NODE_TOOLTIP_AUTOPOPDELAY);
         }
 
         /// <summary>
@@ -149,24 +146,24 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             if (this.CheckBoxes)
             {
                 TreeViewHitTestInfo ht = this.HitTest(e.X, e.Y);
-                TreeNode mHitNode = null;
+                TreeNode hitNode = null;
                 // Only the state image area counts as a check box hit; the box is drawn hot by
                 // hand because owner drawing gives no hover feedback.
                 if (ht.Location == TreeViewHitTestLocations.StateImage)
                 {
-                    mHitNode = this.GetNodeAt(e.X, e.Y);
-                    if (mHitNode != null)
+                    hitNode = this.GetNodeAt(e.X, e.Y);
+                    if (hitNode != null)
                     {
                         Rectangle rect = this.rectCheckBox;
                         // The stored check box rectangle is relative to a level 0 node; it is
                         // shifted one indent per level and down to the node's row.
-                        rect.Offset(this.Indent * mHitNode.Level, mHitNode.Bounds.Top);
+                        rect.Offset(this.Indent * hitNode.Level, hitNode.Bounds.Top);
                         try
                         {
                             using (Graphics gr = this.CreateGraphics())
                             {
                                 CheckBoxState cbs = CheckBoxState.UncheckedHot;//UncheckedPressed is not used here cause it moves when pressed.
-                                if (mHitNode.Checked)
+                                if (hitNode.Checked)
                                 {
                                     cbs = CheckBoxState.CheckedHot;//CheckedPressed is not used here cause it moves when pressed.
                                 }
@@ -179,7 +176,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 }
                 // The previously hot box is repainted in its normal state once the mouse leaves
                 // it, otherwise it would stay drawn hot.
-                if (this.nodehotCheckBox != null && this.nodehotCheckBox != mHitNode)
+                if (this.nodehotCheckBox != null && this.nodehotCheckBox != hitNode)
                 {
                     try
                     {
@@ -201,7 +198,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 
                 // Null when the mouse is not over a state image, so the next move will reset any
                 // hot box.
-                this.nodehotCheckBox = mHitNode;
+                this.nodehotCheckBox = hitNode;
             }
             base.OnMouseMove(e);
 
@@ -212,7 +209,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             if (this.GetNodeAt(e.Location) != null && this.SelectedNode != null
                 && this.contextMenuNode != this.SelectedNode)
             {
-                TreeNode prevContectNode = this.contextMenuNode;
+                TreeNode prevContextNode = this.contextMenuNode;
                 // re-located the node.
                 this.contextMenuNode = this.SelectedNode;
 
@@ -223,7 +220,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         // The empty bounds are harmless here because DrawNodeText computes its own
                         // bounds from the node.
                         DrawNodeText(new DrawTreeNodeEventArgs(gr, this.SelectedNode, new Rectangle(), TreeNodeStates.Indeterminate));
-                        DrawNodeText(new DrawTreeNodeEventArgs(gr, prevContectNode, new Rectangle(), TreeNodeStates.Indeterminate));
+                        DrawNodeText(new DrawTreeNodeEventArgs(gr, prevContextNode, new Rectangle(), TreeNodeStates.Indeterminate));
                     }
                 }
                 catch (Exception)
@@ -473,8 +470,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             this.DrawMode = TreeViewDrawMode.OwnerDrawAll;
             this.ResizeRedraw = false;
 
-            this.intglyphOffset = 4;
-            this.intlineOffset = 8;
+            this.intglyphOffset = PropertyConfiguratorConstants.NAVIGATOR_LEFTINDENT_OWNERDRAWN_GLYPH;
+            this.intlineOffset = PropertyConfiguratorConstants.NAVIGATOR_LINEOFFSET_OWNERDRAWN;
             int ilinex = 0, ichkboxx = 0;
 
             // get the size of the checkbox from a glyph size cause it can vary with the display manager and app settings
@@ -500,7 +497,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 }
                 // With check boxes or state images, images are forced to 16 by 16 and the indent
                 // to 19 so every column fits in one indent step.
-                this.Indent = 19;
+                this.Indent = PropertyConfiguratorConstants.NAVIGATOR_BASEINDENT;
             }
 
             //VisualStyleinformation
@@ -525,8 +522,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     {
                         this.rendererTreeGlyphCollapsed = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Closed);
                     }
-                    this.intglyphOffset = 8;
-                    this.intlineOffset = 12;
+                    this.intglyphOffset = PropertyConfiguratorConstants.NAVIGATOR_LEFTINDENT_VISUALSTYLES_GLYPH;
+                    this.intlineOffset = PropertyConfiguratorConstants.NAVIGATOR_LINEOFFSET_VISUALSTYLES;
 
                     blneedvsemulation = true;
                 }
@@ -546,8 +543,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 this.rendererTreeGlyphCollapsed = null;
             }
 
-            int glyphTop = this.intglyphOffset;
-            int glyphSize = 4;
+            int glyphLeft = this.intglyphOffset;
+            int glyphTop = PropertyConfiguratorConstants.NAVIGATOR_TOPINDENT_GLYPH;
             int imagewidth = 0, imageheight = 0;
 
             if (this.ImageList != null)
@@ -558,12 +555,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 {
                     // Centres the 9 pixel box for other image heights, e.g. height 24 gives (24 -
                     // 9) * 3 / 5 = 9.
-                    glyphSize = ((this.ImageList.ImageSize.Height - 9) * 3) / 5;
+                    glyphTop = ((this.ImageList.ImageSize.Height - PropertyConfiguratorConstants.NAVIGATOR_GLYPH_HEIGHT) * 3) / 5;
                 }
             }
 
             // X is the glyph offset and Y the computed top; the box is always 9 by 9.
-            this.rectPlusMinus = new Rectangle(glyphTop, glyphSize, 9, 9);
+            this.rectPlusMinus = new Rectangle(glyphLeft, glyphTop, PropertyConfiguratorConstants.NAVIGATOR_GLYPH_WIDTH, PropertyConfiguratorConstants.NAVIGATOR_GLYPH_HEIGHT);
 
             // Line column for level 0, e.g. 12 + 19 - 8 = 23 with visual styles.
             ilinex = this.intlineOffset + this.Indent - 8;
@@ -572,16 +569,16 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // Bottom-aligns the box in a 16 pixel row then nudges it 2 right and 1 up, e.g. a 13
             // pixel glyph at 23 gives (25, 2).
             this.rectCheckBox = new Rectangle(ilinex, 16 - szchkbox.Height, szchkbox.Width, szchkbox.Height);
-            this.rectCheckBox.Offset(2, -1);
+            this.rectCheckBox.Offset(PropertyConfiguratorConstants.NAVIGATOR_CHECKBOXOFFSET_LEFT, PropertyConfiguratorConstants.NAVIGATOR_CHECKBOXOFFSET_TOP);
 
             if (this.StateImageList != null || this.CheckBoxes)
             {
                 // The image moves one 16 pixel column right when a check box or state image
                 // occupies the first column.
-                ichkboxx = ilinex + 16;
+                ichkboxx = ilinex + PropertyConfiguratorConstants.NAVIGATOR_STATEIMAGE_SIZE;
             }
 
-            this.rectStateImage = new Rectangle(ilinex, 0, 16, 16);
+            this.rectStateImage = new Rectangle(ilinex, 0, PropertyConfiguratorConstants.NAVIGATOR_STATEIMAGE_SIZE, PropertyConfiguratorConstants.NAVIGATOR_STATEIMAGE_SIZE);
             this.rectImage = new Rectangle(ichkboxx, 0, imagewidth, imageheight);
         }
 
@@ -695,12 +692,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                     //draw the horizontal line
                     Point pnt00 = new Point(this.intlineOffset, e.Bounds.Top);
                     Point pnt01 = new Point(this.intlineOffset, e.Bounds.Bottom);
-                    int ccstart = 0;
+                    int level = 0;
                     // One vertical line per ancestor level, drawn only where that level's ancestor
                     // still has a following sibling.
-                    for (ccstart = 0; ccstart < e.Node.Level; ccstart++)
+                    for (level = 0; level < e.Node.Level; level++)
                     {
-                        if (CheckParentsSibling(e.Node, ccstart))
+                        if (CheckParentsSibling(e.Node, level))
                         {
                             e.Graphics.DrawLine(dashLinePen, pnt00, pnt01);
                         }
@@ -710,8 +707,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
                     // The horizontal connector reaches indent minus 8 pixels right, e.g. 11 pixels
                     // at indent 19.
-                    Point pnt3_ = new Point(pnt2.X + this.Indent - 8, pnt2.Y);
-                    e.Graphics.DrawLine(dashLinePen, pnt2, pnt3_);
+                    Point connectorEnd = new Point(pnt2.X + this.Indent - 8, pnt2.Y);
+                    e.Graphics.DrawLine(dashLinePen, pnt2, connectorEnd);
 
                     //nodes expanded state oO_o
 
@@ -922,7 +919,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
             // Climbs level minus currentlevel parents; with currentlevel 0 it reaches the root,
             // whose next sibling decides the outermost line.
-            for (int cst = treeNode.Level - currentlevel, ccstart = 0; ccstart < cst; ccstart++)
+            for (int levelsUp = treeNode.Level - currentlevel, i = 0; i < levelsUp; i++)
             {
                 if (node != null)
                 {
@@ -953,13 +950,13 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 rect = node.Bounds;
                 // Six pixels of margin; offsetting by half the width and then inflating by half
                 // widens the rectangle to the right only.
-                int stringwidth = this.GetStringLength(node) + 6; //include some margin
+                int stringwidth = this.GetStringLength(node) + PropertyConfiguratorConstants.NODE_NODEBOUND_EXTENDING; //include some margin
 
                 rect.Offset(stringwidth / 2, 0);
                 rect = System.Drawing.Rectangle.Inflate(rect, stringwidth / 2, 0);
 
                 // minimal move from the plus/minus symbol
-                rect.Offset(2, 0);
+                rect.Offset(PropertyConfiguratorConstants.NAVIGATOR_BOUNDSOFFSET, 0);
             }
             return rect;
         }

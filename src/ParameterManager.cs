@@ -69,8 +69,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             configuratorContext = configurator.ConfiguratorContext;
             if (configurator.ConfiguratorUserControl != null)
             {
-                PropertyConfiguratorUserControl configuratorUserControl = configurator.ConfiguratorUserControl;
-                grid = configuratorUserControl.PropertyEditorCtrl;
+                grid = configurator.ConfiguratorUserControl.PropertyEditorCtrl;
                 if (grid == null)
                 {
                     throw new NullReferenceException("PropertyEditor");
@@ -187,11 +186,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// grouped or hyperlink rows. Anything that is not an IPropertyValue is treated as a
         /// subcategory node and handled recursively through AddSubCategory.
         /// </summary>
-        private void PopulateNode(IPropertyNode root, PropertyEnumerator catEnum)
+        private void PopulateNode(IPropertyNode propertyNode, PropertyEnumerator catEnum)
         {
-            foreach (IPropertyItem node in root.PropertyItems)
+            foreach (IPropertyItem propertyItem in propertyNode.PropertyItems)
             {
-                IPropertyValue propertyValue = node as IPropertyValue;
+                IPropertyValue propertyValue = propertyItem as IPropertyValue;
                 if (propertyValue != null)
                 {
                     if (!(propertyValue.PropertyControl is PropertyHyperlinkCtrl))
@@ -214,7 +213,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 else
                 {
                     // A non-value item that is not an IPropertyNode is passed as null.
-                    AddSubCategory(node as IPropertyNode, catEnum);
+                    AddSubCategory(propertyItem as IPropertyNode, catEnum);
                 }
             }
         }
@@ -397,8 +396,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             property.Tag = propertyItem;
             property.Font = propertyItem.Font;
 
-            bool enabled = GetEnabledStateForPropertyItem(property, propertyItem);
-            grid.EnableProperty(propertyEnum, enabled);
+            grid.EnableProperty(propertyEnum, GetEnabledStateForPropertyItem(property, propertyItem));
             grid.ShowProperty(propertyEnum, propertyItem.Visible);
 
             AddPropertyItemToMap(propertyItem, propertyEnum);
@@ -430,7 +428,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         {
                             result = true;
                         }
-                        else if (propertyValue.PropertyControl as PropertyMultilineTextboxCtrl is PropertyMultilineTextboxCtrl)
+                        else if (propertyValue.PropertyControl is PropertyMultilineTextboxCtrl)
                         {
                             PropertyMultilineTextboxCtrl multilineTextboxControl = propertyValue.PropertyControl as PropertyMultilineTextboxCtrl;
 
@@ -439,7 +437,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                                 result = true;
                             }
                         }
-                        else if (propertyValue.PropertyControl as PropertyMaskedTextboxCtrl is PropertyMaskedTextboxCtrl)
+                        else if (propertyValue.PropertyControl is PropertyMaskedTextboxCtrl)
                         {
                             PropertyMaskedTextboxCtrl maskedTextboxControl = propertyValue.PropertyControl as PropertyMaskedTextboxCtrl;
 
@@ -448,7 +446,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                                 result = true;
                             }
                         }
-                        else if (propertyValue.PropertyControl as PropertyComboboxCtrl is PropertyComboboxCtrl)
+                        else if (propertyValue.PropertyControl is PropertyComboboxCtrl)
                         {
                             PropertyComboboxCtrl comboboxControl = propertyValue.PropertyControl as PropertyComboboxCtrl;
 
@@ -457,7 +455,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                                 result = true;
                             }
                         }
-                        else if (propertyValue.PropertyControl as PropertyButtonCtrl is PropertyButtonCtrl)
+                        else if (propertyValue.PropertyControl is PropertyButtonCtrl)
                         {
                             PropertyButtonCtrl buttonControl = propertyValue.PropertyControl as PropertyButtonCtrl;
 
@@ -466,7 +464,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                                 result = buttonControl.Editable;
                             }
                         }
-                        else if (propertyValue.PropertyControl as PropertyFontCtrl is PropertyFontCtrl)
+                        else if (propertyValue.PropertyControl is PropertyFontCtrl)
                         {
                             PropertyFontCtrl fontControl = propertyValue.PropertyControl as PropertyFontCtrl;
 
@@ -849,12 +847,12 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 }
                 catch (Exception)
                 {
-                    textValue = "-";
+                    textValue = PropertyConfiguratorConstants.FAILED_PROPERTY_UPDATE_STRING;
                 }
             }
             else
             {
-                textValue = "-";
+                textValue = PropertyConfiguratorConstants.FAILED_PROPERTY_UPDATE_STRING;
             }
 
             grid.DrawPropertyValue(propEnum, textValue);

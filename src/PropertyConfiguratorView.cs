@@ -125,9 +125,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // does not wait for the buttons to update.
             if (this.InvokeRequired)
             {
-                ThreadSafeDialogReadOnlyStatusChanged safeDelegate;
-                safeDelegate = new ThreadSafeDialogReadOnlyStatusChanged(DialogReadOnlyStatusChanged);
-                this.BeginInvoke(safeDelegate, new object[] { sender, e });
+                this.BeginInvoke(new ThreadSafeDialogReadOnlyStatusChanged(DialogReadOnlyStatusChanged), new object[] { sender, e });
             }
             else
             {
@@ -270,14 +268,14 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 
                 TabStop = true;
                 TabIndex = 0;
-                minStep = 20;
-                maxStep = 100;
+                minStep = PropertyConfiguratorConstants.GRIPPER_DEFAULT_MINIMUM_STEPSIZE;
+                maxStep = PropertyConfiguratorConstants.GRIPPER_DEFAULT_MAXIMUM_STEPSIZE;
 
                 ResizeRedraw = true;
                 focusColor = ControlPaint.LightLight(BackColor);
                 Visible = true;
                 Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-                gripSize = new Size(14, 14);
+                gripSize = new Size(PropertyConfiguratorConstants.GRIPPER_DEFAULT_WIDTH, PropertyConfiguratorConstants.GRIPPER_DEFAULT_HEIGHT);
                 // A hidden grip stays in the control tree and keeps its tab stop, but with a 0x0
                 // size and sent behind its siblings. Showing it again only restores gripSize and
                 // brings it to the front.
@@ -295,8 +293,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             }
             else
             {
-                ArgumentNullException argExc = new ArgumentNullException("parent");
-                throw argExc;
+                throw new ArgumentNullException("parent");
             }
         }
 
@@ -409,7 +406,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             // Only the key-down window message is intercepted. Shift plus an arrow key goes
             // straight to OnKeyDown and is reported as handled, so those keys never reach focus
             // navigation or the form's own key handling.
-            if (msg.Msg == 0x100)
+            if (msg.Msg == NativeMethods.WM_KEYDOWN)
             {
                 // The virtual key in WParam is combined with the modifier keys held at that
                 // moment, so KeyData can be compared against values such as Keys.Left |
@@ -440,8 +437,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 int stepSize = e.Control ? maxStep : minStep;
                 // Right and Down grow or move in the positive direction, and Left and Up in the
                 // negative one. For example, Ctrl+Left gives a step of -100 on the width or on X.
-                int step = (e.KeyCode == Keys.Right || e.KeyCode == Keys.Down) ? 1 : -1;
-                stepSize = stepSize * step;
+                int direction = (e.KeyCode == Keys.Right || e.KeyCode == Keys.Down) ? 1 : -1;
+                stepSize = stepSize * direction;
                 Size dimension;
                 if (e.KeyCode == Keys.Right || e.KeyCode == Keys.Left)
                 {
@@ -816,8 +813,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         value = selectedPropValue.TypeConverter.ConvertFrom(context, configuratorContext.Language, this.Text);
                         if (selectedPropValue.Validator != null && !selectedPropValue.Validator.Check(value, false))
                         {
-                            var result2 = ParameterManager.CreateValidationErrorMessage(this.propValue, selectedPropValue.Validator, this.Text);
-                            this.configuratorContext.MessageWrapper.Submit(result2);
+                            this.configuratorContext.MessageWrapper.Submit(ParameterManager.CreateValidationErrorMessage(this.propValue, selectedPropValue.Validator, this.Text));
                             result = false;
                         }
                     }
@@ -826,8 +822,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                         value = this.Text;
                         if (selectedPropValue.Validator != null && !selectedPropValue.Validator.Check(value, false))
                         {
-                            var result2 = ParameterManager.CreateValidationErrorMessage(this.propValue, selectedPropValue.Validator, this.Text);
-                            this.configuratorContext.MessageWrapper.Submit(result2);
+                            this.configuratorContext.MessageWrapper.Submit(ParameterManager.CreateValidationErrorMessage(this.propValue, selectedPropValue.Validator, this.Text));
                             result = false;
                         }
                     }
@@ -865,8 +860,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
                 if (!this.ReadOnly && !CheckIfSameValue())
                 {
 
-                    bool invalidate = ValidateTextValue();
-                    if (!invalidate)
+                    if (!ValidateTextValue())
                     {
                         return true;
                     }

@@ -81,14 +81,14 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
             case PropertyValueFeel.FeelMultilineEdit :
                 ppgFeel = ppg.GetRegisteredFeel(CustomFeelCheckedValueMultilineEdit);
                 // The width of the value column, which sets how many lines the text wraps to.
-                int labelWidth = ppg.Width - ppg.LabelColumnWidth;
+                int valueColumnWidth = ppg.Width - ppg.LabelColumnWidth;
                 using (System.Drawing.Graphics gfx = ppg.CreateGraphics())
                 {
                     Property property = propertyEnum.Property;
                     System.Drawing.SizeF size = gfx.MeasureString(property.Value.DisplayString, property.Value.Font);
                     // Example: text 250 wide in a column 100 wide (margin included) gives 2.5, so
                     // 3 lines.
-                    double fWidthMultiplier = (size.Width / (labelWidth + PropertyGrid.GlobalTextMargin));
+                    double fWidthMultiplier = (size.Width / (valueColumnWidth + PropertyGrid.GlobalTextMargin));
                     int iFullHeight = (int) fWidthMultiplier;
                     // The test is always true, so one line is always added: 2.0 also gives 3.
                     iFullHeight += (fWidthMultiplier - iFullHeight) >= 0 ? 1 : 0;

@@ -16,9 +16,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             PropertyLook look = null;
 
-            PropertyValueLook propertyLook = propertyCtrl.Look;
-
-            switch (propertyLook)
+            switch (propertyCtrl.Look)
             {
                 case PropertyValueLook.LookAlphaColor:
                     look = new PropertyAlphaColorLook();

@@ -152,8 +152,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                     // Example: "0x1F" loses its prefix, parses to 31 and becomes "31" for
                     // TryParse. long.Parse throws on bad hex digits or values above the long range
                     // instead of returning null.
-                    long tempVal = long.Parse(val, NumberStyles.HexNumber, culture);
-                    val = tempVal.ToString(culture);
+                    val = long.Parse(val, NumberStyles.HexNumber, culture).ToString(culture);
                 }
             }
 

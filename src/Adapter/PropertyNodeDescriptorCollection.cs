@@ -39,11 +39,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 				}
 				else
 				{
-					IPropertyValue dataItem = item as IPropertyValue;
+					IPropertyValue propertyValue = item as IPropertyValue;
 
-					if (dataItem != null)
+					if (propertyValue != null)
 					{
-						pdc.Add(new PropertyValuePropertyDescriptor(dataItem, configuratorContext));
+						pdc.Add(new PropertyValuePropertyDescriptor(propertyValue, configuratorContext));
 					}
 					else
 					{

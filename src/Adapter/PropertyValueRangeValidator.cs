@@ -19,8 +19,8 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
         public override bool Check(object value, bool modify)
         {
             bool bCheck = true;
-            int value2 = range.Check(value);
-            if (value2 == -1)
+            int checkResult = range.Check(value);
+            if (checkResult == -1)
             {
                 if (modify)
                 {
@@ -28,7 +28,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
                 }
                 bCheck = false;
             }
-            else if (value2 == 1)
+            else if (checkResult == 1)
             {
                 if (modify)
                 {
@@ -46,7 +46,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 
     class PropertyValueGroupedRangeValidator : PropertyValueRangeValidator
     {
-        #region ctro
+        #region constructors
 
         public PropertyValueGroupedRangeValidator(VisualHint.SmartPropertyGrid.PropertyEnumerator propEnum, IPropertyValueRange range)
             : base(propEnum, range)

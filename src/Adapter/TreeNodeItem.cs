@@ -56,15 +56,15 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
         {
             get
             {
-                if (this.propItems == null)
+                if (this.propertyNodes == null)
                 {
-                    return (this.propItems = new List<IPropertyNode>());
+                    return (this.propertyNodes = new List<IPropertyNode>());
                 }
-                return this.propItems;
+                return this.propertyNodes;
             }
             set
             {
-                this.propItems = value;
+                this.propertyNodes = value;
             }
         }
 
@@ -144,7 +144,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Adapter
 
         private IList<string> contextMenuItems;
 
-        private ICollection<IPropertyNode> propItems;
+        private ICollection<IPropertyNode> propertyNodes;
 
         private ICollection<ITreeNodeItem> treeItems;
         #endregion

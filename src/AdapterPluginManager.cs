@@ -104,11 +104,11 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 					// Loop through all interfaces of this object.
 					// Stop at first match.
 					Type[] interfaces = dataSource.GetType().GetInterfaces();
-					foreach (Type interface_ in interfaces)
+					foreach (Type interfaceType in interfaces)
 					{
 						// GetInterfaces has no guaranteed order, so when several interfaces have
 						// plugins the one chosen is not fixed.
-						if (plugins.TryGetValue(interface_.FullName, out info))
+						if (plugins.TryGetValue(interfaceType.FullName, out info))
 						{
 							adapter = info.Instance;
 							break;
@@ -167,10 +167,10 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 			}
 		}
 
-		public AdapterPluginInfo(string assemblyName, Type sourceType)
+		public AdapterPluginInfo(string assemblyName, Type adapterType)
 		{
 			this.assemblyName = assemblyName;
-			adapterType = sourceType;
+			this.adapterType = adapterType;
 		}
 
 		public string AssemblyName

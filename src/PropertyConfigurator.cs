@@ -598,17 +598,17 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <summary>
         /// Creates the specified tree node.
         /// </summary>
-        /// <param name="rootNode">The root node.</param>
+        /// <param name="parentNode">The parent node.</param>
         /// <param name="item">The item.</param>
         /// <param name="selectedNodeItem">The selected node item.</param>
         /// <param name="resetModified">if set to <c>true</c> [reset modified].</param>
         /// <param name="parentVisible">if set to <c>true</c> [parent visible].</param>
-        private void CreateTree(TreeNode rootNode, ITreeNodeItem item, ITreeNodeItem selectedNodeItem, bool resetModified, bool parentVisible)
+        private void CreateTree(TreeNode parentNode, ITreeNodeItem item, ITreeNodeItem selectedNodeItem, bool resetModified, bool parentVisible)
         {
             TreeNode newNode = InitializeNode(item, parentVisible);
             if (newNode != null)
             {
-                rootNode.Nodes.Add(newNode);
+                parentNode.Nodes.Add(newNode);
             }
 
             if (item == selectedNodeItem)
@@ -987,27 +987,27 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// <returns></returns>
         private TreeNode FindTreeNode(ITreeNodeItem iTreeNodeItem, TreeNodeCollection currentNodes)
         {
-            TreeNode nodeSelected = null;
+            TreeNode foundNode = null;
             foreach (TreeNode treeNode in currentNodes)
             {
                 // Matching is by reference to the tag, and the search returns the first node found
                 // in depth-first order.
                 if (treeNode.Tag == iTreeNodeItem)
                 {
-                    nodeSelected = treeNode;
+                    foundNode = treeNode;
                     break;
                 }
                 else if (treeNode.Nodes != null)
                 {
-                    nodeSelected = FindTreeNode(iTreeNodeItem, treeNode.Nodes);
+                    foundNode = FindTreeNode(iTreeNodeItem, treeNode.Nodes);
 
-                    if (nodeSelected != null)
+                    if (foundNode != null)
                     {
                         break;
                     }
                 }
             }
-            return nodeSelected;
+            return foundNode;
         }
 
         /// <summary>

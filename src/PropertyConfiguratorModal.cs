@@ -49,7 +49,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// Initializes a new instance of the PropertyConfiguratorModal class.
         /// </summary>
         public PropertyConfiguratorModal()
-            : this((IHelpProvider)null, (IDataSourceAdapter)null)
+            : this(null, null)
         {
         }
 
@@ -59,7 +59,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         /// </summary>
         /// <param name="helpProvider">an object which implements the IHelpProvider interface.</param>
         public PropertyConfiguratorModal(IHelpProvider helpProvider)
-            : this(helpProvider, (IDataSourceAdapter)null)
+            : this(helpProvider, null)
         {
         }
 
@@ -186,7 +186,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
         {
             // The configured size is used only when both sides exceed the minimum, e.g. 400x250 is
             // taken while 330x250 is ignored.
-            if (PropertyConfiguratorSettings.dialogWidth > 330 && PropertyConfiguratorSettings.dialogHeight > 200)
+            if (PropertyConfiguratorSettings.dialogWidth > PropertyConfiguratorConstants.DIALOG_MINIMUM_WIDTH && PropertyConfiguratorSettings.dialogHeight > PropertyConfiguratorConstants.DIALOG_MINIMUM_HEIGHT)
             {
                 dialogSize = new Size(PropertyConfiguratorSettings.dialogWidth, PropertyConfiguratorSettings.dialogHeight);
             }

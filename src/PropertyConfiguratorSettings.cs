@@ -148,12 +148,9 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration
 	                    editorTabbedBrowsing = Boolean.Parse(settingSection.Settings["EditorTabbedBrowsing"].Value);
 						// Color.FromName accepts any string; an unknown name gives a color with
 						// zero components instead of an error.
-						Color cColor = Color.FromName(settingSection.Settings["GridPropertyLabelColor"].Value);
-						gridPropertyLabelColor = cColor;
-						cColor = Color.FromName(settingSection.Settings["GridDisabledForeColor"].Value);
-						gridDisabledForeColor = cColor;
-						cColor = Color.FromName(settingSection.Settings["GridReadOnlyForeColor"].Value);
-						gridReadOnlyForeColor = cColor;
+						gridPropertyLabelColor = Color.FromName(settingSection.Settings["GridPropertyLabelColor"].Value);
+						gridDisabledForeColor = Color.FromName(settingSection.Settings["GridDisabledForeColor"].Value);
+						gridReadOnlyForeColor = Color.FromName(settingSection.Settings["GridReadOnlyForeColor"].Value);
 						gridUseOwnPropertyLabelColor = Boolean.Parse(settingSection.Settings["GridUseOwnPropertyLabelColor"].Value);
 
 						appSettingSucceeded = true;

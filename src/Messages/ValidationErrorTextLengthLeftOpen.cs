@@ -4,7 +4,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Messages
 {
   public class ValidationErrorTextLengthLeftOpen : BaseMessage
   {
-    public ValidationErrorTextLengthLeftOpen( object paramName, object minValue, object param3) : base( Severity.Error)
+    public ValidationErrorTextLengthLeftOpen( object paramName, object minValue, object maxValue) : base( Severity.Error)
     {
       ModuleName = "Property Configuration";
       MainModuleNumber = 201;
@@ -13,7 +13,7 @@ namespace torneTec.ConfigurationDesk.PropertyConfiguration.Messages
       DialogFormat = DialogFormat.DetailedDialog;
       base.AddParameter( paramName); 
       base.AddParameter( minValue); 
-      base.AddParameter( param3);
+      base.AddParameter( maxValue);
     }
   }
 }
